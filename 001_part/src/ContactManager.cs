@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using JsonFx.Json;
-using Newtonsoft.Json;
 
 /// <summary>
 /// Keeps inbox and outbox lists in static fields and persists them in PlayerPrefs as indexed JSON
@@ -89,11 +88,11 @@ public class ContactManager : MonoBehaviour
 			
 			Message msg = DeserializeMessage(serializedInboxMessage);
 
-			// An entry that fails to parse stops the load, so the entries after it stay unread for
-			// this session.
+			// An entry that reads as null is skipped, like in the outbox loader, so the entries after
+			// it still load.
 			if (msg == null)
 			{
-				return;
+				continue;
 			}
 			
 			if (msg.name == null)
@@ -330,7 +329,7 @@ public class ContactManager : MonoBehaviour
 			// with selected false.
 			if (AllowedToSendRequest(c.ID, windowType) && !selectableContacts.Contains(c))
 			{
-				if (windowType == PubnubWindowType.SendRequestWindow)
+				if (windowType == PubnubWindowType.LivesRequestWindow)
 				{
 					selectableContacts.Add(new Contact(c.Name, c.ID));
 				}
@@ -368,7 +367,7 @@ public class ContactManager : MonoBehaviour
 	private bool AllowedToSendRequest(string bbid, PubnubWindowType windowType) //  message can be resent only on a later day than the last one
 	{
 		List<Message> list = new List<Message>();
-		if (windowType == PubnubWindowType.SendRequestWindow)
+		if (windowType == PubnubWindowType.LivesRequestWindow)
 			list = outboxLivesRequests;
 		else if (windowType == PubnubWindowType.UnblockRequestWindow)
 			list = outboxUnblockRequests;

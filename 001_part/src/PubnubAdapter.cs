@@ -117,21 +117,21 @@ public class PubnubAdapter : MonoBehaviour
 	{
 		foreach (SocialAPIMessage inboxMessage in inboxMessages)
 		{
-			// A message missing its text, receiver or sender ends handling of the whole batch;
-			// later messages are not processed.
+			// A message missing its text, receiver or sender is skipped; later messages are still
+			// processed.
 			if (inboxMessage.message == null)
-				return;
+				continue;
 			
 			if (inboxMessage.receiver == null)
 			{
 				DebugConsole.Log("receiver is null");
-				return;
+				continue;
 			}
 			
 			if (inboxMessage.sender == null)
 			{
 				DebugConsole.Log("sender is null");
-				return;
+				continue;
 			}
 			
 			// The time advances before the checks below, so a message dropped by them is not

@@ -126,7 +126,7 @@ public class SelectableButton : SuperButton
 			messageImage.sprite = img_Key;
 			messageImage.transform.localScale = new Vector3(0.9f, 0.9f, 1);
 		}
-		else if (windowType == PubnubWindowType.SendRequestWindow)
+		else if (windowType == PubnubWindowType.LivesRequestWindow)
 		{
 			textMesh.text = displayName;
 			messageImage.sprite = img_Heart;

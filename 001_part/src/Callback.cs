@@ -1,0 +1,4 @@
+/// <summary>
+/// A callback with no arguments, as PubnubAdapter.CheckInternetConnection takes.
+/// </summary>
+public delegate void Callback();
