@@ -131,6 +131,7 @@ public class LevelMapView : MonoBehaviour, IViewUpdate
         {
             if (i < levels.Length)
             {
+                views[i].gameObject.SetActive(true);
                 views[i].Model = levels[i];
             }
             else
