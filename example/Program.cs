@@ -15,7 +15,6 @@ public static class Program
         GameControllerScript controller = Scene.BuildGame(level);
         Console.WriteLine("Level " + level + ": " + VictoryConditionManager.GetVictoryConditionsTooltip().Replace("\n", " "));
         Console.Write(Scene.Board(controller));
-        PrintStatus();
 
         string line;
         while (!GameControllerScript.gameOver && (line = Console.ReadLine()) != null)

@@ -9,12 +9,11 @@ using UnityEngine;
 public static class Scene
 {
     /// <summary>
-    /// A fresh scene with the game controller and its field on the given level, after its first frame
-    /// (Start has read the level and filled the board).
+    /// The game controller and its field on the given level, after their first frame (Start has read
+    /// the level and filled the board).
     /// </summary>
     public static GameControllerScript BuildGame(int level)
     {
-        Engine.Reset();
         GameLevelManagerScript.currentLevel = level;
         Engine.Register("TextEffect", TextEffectPrefab());
 

@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// Builds in code, as the example builds the game's scene, the level map: a ScrollController with two
+/// map pieces (twenty level views each, the quest and arrow buttons), the scene's SpriteManager and
+/// the map sheets Map/levelMap&lt;i&gt;.
+/// </summary>
+public static class MapScene
+{
+    private static Action<ButtonPress> listener;
+
+    /// <summary>
+    /// A new map on fresh levels.
+    /// </summary>
+    public static ScrollController NewMap()
+    {
+        ResetLevels();
+        return Build();
+    }
+
+    /// <summary>
+    /// Test-only: clears LevelsController's private static instance by reflection, so the next use
+    /// builds fresh levels (only level 1 open).
+    /// </summary>
+    public static void ResetLevels()
+    {
+        typeof(LevelsController).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+    }
+
+    /// <summary>
+    /// A new scene drawn from the levels as they are, after the pieces are filled.
+    /// </summary>
+    public static ScrollController Build()
+    {
+        TestSetup.NewScene();
+        new GameObject("SpriteManager").AddComponent<SpriteManager>().sprites.AddRange(Sprites("StarOne", "StarTwo", "StarThree"));
+        for (int i = 0; i < GameDefines.MapElementCount; i++)
+        {
+            GameObject sheet = Engine.Prefab("levelMap" + i);
+            sheet.AddComponent<SpriteManager>().sprites.AddRange(Sprites("MapBackground" + (i + 1)));
+            Engine.Register("Map/levelMap" + i, sheet);
+        }
+
+        ScrollController scroll = new GameObject("Map").AddComponent<ScrollController>();
+        scroll.distance = 157f;
+        scroll.maxElementOnScreen = 2;
+        GameObject piecePrefab = PiecePrefab();
+        for (int slot = 0; slot < 2; slot++)
+        {
+            LevelMapView piece = ((GameObject)UnityEngine.Object.Instantiate(piecePrefab)).GetComponent<LevelMapView>();
+            piece.transform.parent = scroll.transform;
+            piece.positionInPack = slot;
+            piece.myMainScrollController = scroll;
+        }
+        Settle();
+        return scroll;
+    }
+
+    /// <summary>
+    /// Frames enough for the pieces to unload, load and fill.
+    /// </summary>
+    public static void Settle()
+    {
+        Engine.Frames(6);
+    }
+
+    /// <summary>
+    /// The ButtonPress events raised from now on (the previous test's listener is removed).
+    /// </summary>
+    public static List<ButtonPress> Listen()
+    {
+        if (listener != null)
+        {
+            Events.instance.RemoveListener(listener);
+        }
+        List<ButtonPress> raised = new List<ButtonPress>();
+        listener = raised.Add;
+        Events.instance.AddListener(listener);
+        return raised;
+    }
+
+    /// <summary>
+    /// A press on the object, then a release the given distance to its right.
+    /// </summary>
+    public static void Tap(Transform target, float drag = 0f)
+    {
+        Engine.MouseDown(target.position);
+        Engine.Frame();
+        Engine.MouseUp(target.position + new Vector3(drag, 0, 0));
+        Engine.Frame();
+    }
+
+    public static Transform Piece(ScrollController scroll, int slot)
+    {
+        return scroll.transform.GetChild(slot);
+    }
+
+    public static LevelView View(ScrollController scroll, int slot, int i)
+    {
+        return Piece(scroll, slot).GetComponentsInChildren<LevelView>(true)[i];
+    }
+
+    public static CustomButton LevelButton(LevelView view)
+    {
+        return view.transform.Find("Button").GetComponent<CustomButton>();
+    }
+
+    public static bool Shown(Component owner, string path)
+    {
+        return owner.transform.Find(path).gameObject.activeSelf;
+    }
+
+    public static string Text(LevelView view)
+    {
+        return view.transform.Find("Text").GetComponent<TextMesh>().text;
+    }
+
+    public static string SpriteName(Component owner, string path)
+    {
+        return owner.transform.Find(path).GetComponent<SpriteRenderer>().sprite.name;
+    }
+
+    private static Sprite[] Sprites(params string[] names)
+    {
+        return names.Select(name => new Sprite { name = name }).ToArray();
+    }
+
+    private static GameObject Child(GameObject parent, string name)
+    {
+        GameObject child = new GameObject(name);
+        child.transform.parent = parent.transform;
+        return child;
+    }
+
+    private static T Button<T>(GameObject go, Vector3 position) where T : CustomButton
+    {
+        go.transform.localPosition = position;
+        go.AddComponent<SpriteRenderer>();
+        go.AddComponent<Collider2D>().size = new Vector2(10f, 10f);
+        return go.AddComponent<T>();
+    }
+
+    private static GameObject PiecePrefab()
+    {
+        GameObject piece = Engine.Prefab("MapPiece");
+        Child(piece, "Background").AddComponent<SpriteRenderer>();
+        GameObject sprites = Child(piece, "Sprites");
+        GameObject pictures = Child(piece, "Pictures");
+        for (int i = 0; i < 3; i++)
+        {
+            Child(sprites, "Sprite" + i).AddComponent<SpriteRenderer>();
+            Child(pictures, "Picture" + i).AddComponent<SpriteRenderer>();
+        }
+        GameObject quest = Child(piece, "MapTransitionButton");
+        Child(quest, "Arrow");
+        Button<CustomButton>(quest, Vector3.zero);
+        Button<CustomTransitionButton>(Child(piece, "TopTransitionButton"), new Vector3(40f, 75f, -6f));
+        Button<CustomTransitionButton>(Child(piece, "BottomTransitionButton"), new Vector3(40f, -75f, -6f));
+        for (int i = 0; i < 20; i++)
+        {
+            GameObject view = Child(piece, "Level" + i);
+            Child(view, "Stars").AddComponent<SpriteRenderer>();
+            Child(view, "Text").AddComponent<TextMesh>();
+            Child(view, "TextShadow").AddComponent<TextMesh>();
+            Child(view, "Arrow");
+            CustomButton button = Button<CustomButton>(Child(view, "Button"), Vector3.zero);
+            typeof(LevelView).GetField("levelButton", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(view.AddComponent<LevelView>(), button);
+        }
+        piece.AddComponent<LevelMapView>();
+        return piece;
+    }
+}

@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class MapTests : IDisposable
+{
+    /// <summary>
+    /// Other areas' tests expect the levels as the game starts them.
+    /// </summary>
+    public void Dispose()
+    {
+        MapScene.ResetLevels();
+    }
+
+    [Fact]
+    public void FirstMapsShowLevelOneOpenWithItsArrowAndTheOthersLocked()
+    {
+        ScrollController scroll = MapScene.NewMap();
+
+        LevelView first = MapScene.View(scroll, 0, 0);
+        Assert.Equal("1", MapScene.Text(first));
+        Assert.True(MapScene.Shown(first, "Arrow"));
+        Assert.True(MapScene.LevelButton(first).Active);
+        for (int i = 1; i < 15; i++)
+        {
+            LevelView locked = MapScene.View(scroll, 0, i);
+            Assert.Equal((i + 1).ToString(), MapScene.Text(locked));
+            Assert.False(MapScene.LevelButton(locked).Active);
+            Assert.False(MapScene.Shown(locked, "Arrow"));
+            Assert.False(MapScene.Shown(locked, "Stars"));
+        }
+        // A map of 15 levels hides the views it does not need.
+        Assert.False(MapScene.View(scroll, 0, 15).gameObject.activeSelf);
+
+        Transform second = MapScene.Piece(scroll, 1);
+        Assert.Equal("MapBackground2", MapScene.SpriteName(second, "Background"));
+        Assert.Equal("16", MapScene.Text(MapScene.View(scroll, 1, 0)));
+        Assert.False(MapScene.LevelButton(MapScene.View(scroll, 1, 0)).Active);
+        // Pictures show only on a map whose first level is open; no quest arrow yet.
+        Assert.True(MapScene.Shown(MapScene.Piece(scroll, 0), "Pictures/Picture0"));
+        Assert.False(MapScene.Shown(second, "Pictures/Picture0"));
+        Assert.False(MapScene.Shown(MapScene.Piece(scroll, 0), "MapTransitionButton/Arrow"));
+    }
+
+    [Fact]
+    public void CompletingLevelOneWithTwoStarsOpensLevelTwoAndShowsTheStars()
+    {
+        ScrollController scroll = MapScene.NewMap();
+
+        LevelsController.Instance.GetLevel(1).Stars = 2;
+
+        LevelView first = MapScene.View(scroll, 0, 0);
+        LevelView second = MapScene.View(scroll, 0, 1);
+        Assert.True(MapScene.Shown(first, "Stars"));
+        Assert.Equal("StarTwo", MapScene.SpriteName(first, "Stars"));
+        Assert.False(MapScene.Shown(first, "Arrow"));
+        Assert.True(MapScene.LevelButton(second).Active);
+        Assert.True(MapScene.Shown(second, "Arrow"));
+        Assert.False(MapScene.LevelButton(MapScene.View(scroll, 0, 2)).Active);
+    }
+
+    [Fact]
+    public void TapOnAnOpenLevelRaisesLevelButtonAndALockedOneNothing()
+    {
+        ScrollController scroll = MapScene.NewMap();
+        List<ButtonPress> raised = MapScene.Listen();
+
+        MapScene.Tap(MapScene.View(scroll, 0, 1).transform);
+        MapScene.Tap(MapScene.View(scroll, 1, 0).transform);
+        // A drag that ends away from the press is no tap.
+        MapScene.Tap(MapScene.View(scroll, 0, 0).transform, 25f);
+        Assert.Empty(raised);
+
+        MapScene.Tap(MapScene.View(scroll, 0, 0).transform);
+        ButtonPress press = Assert.Single(raised);
+        Assert.Equal("level_btn", press.buttonName);
+        Assert.Equal(1, press.levelNum);
+    }
+
+    [Fact]
+    public void TopArrowShiftsTheMapByOneAndTheBottomArrowBack()
+    {
+        ScrollController scroll = MapScene.NewMap();
+        Assert.False(MapScene.Shown(MapScene.Piece(scroll, 0), "BottomTransitionButton"));
+
+        MapScene.Tap(MapScene.Piece(scroll, 1).Find("TopTransitionButton"));
+        MapScene.Settle();
+
+        Assert.Equal(1, scroll.CurrentIndex);
+        Assert.Equal("MapBackground2", MapScene.SpriteName(MapScene.Piece(scroll, 0), "Background"));
+        Assert.Equal("16", MapScene.Text(MapScene.View(scroll, 0, 0)));
+        Assert.Equal("MapBackground3", MapScene.SpriteName(MapScene.Piece(scroll, 1), "Background"));
+        Assert.Equal("31", MapScene.Text(MapScene.View(scroll, 1, 0)));
+
+        MapScene.Tap(MapScene.Piece(scroll, 0).Find("BottomTransitionButton"));
+        MapScene.Settle();
+
+        Assert.Equal(0, scroll.CurrentIndex);
+        Assert.Equal("1", MapScene.Text(MapScene.View(scroll, 0, 0)));
+        Assert.False(MapScene.Shown(MapScene.Piece(scroll, 0), "BottomTransitionButton"));
+    }
+
+    [Fact]
+    public void QuestButtonShowsWhenTheLevelBeforeAKeyLevelIsCompleted()
+    {
+        ScrollController scroll = MapScene.NewMap();
+        for (int number = 1; number <= 13; number++)
+        {
+            LevelsController.Instance.GetLevel(number).Stars = 1;
+        }
+        Assert.False(MapScene.Shown(MapScene.Piece(scroll, 0), "MapTransitionButton/Arrow"));
+
+        LevelsController.Instance.GetLevel(14).Stars = 1;
+
+        // Level 15 is a key level: completing 14 does not open it, the quest button asks for it.
+        Assert.False(LevelsController.Instance.GetLevel(15).IsOpen);
+        Assert.True(MapScene.Shown(MapScene.Piece(scroll, 0), "MapTransitionButton/Arrow"));
+
+        // The map drawn again (back from a level) shows it too, until the key level opens.
+        scroll = MapScene.Build();
+        List<ButtonPress> raised = MapScene.Listen();
+        MapScene.Tap(MapScene.Piece(scroll, 0).Find("MapTransitionButton"));
+        Assert.Equal("questbutton_btn", Assert.Single(raised).buttonName);
+        Assert.True(MapScene.Shown(MapScene.Piece(scroll, 0), "MapTransitionButton/Arrow"));
+        LevelsController.Instance.GetLevel(15).Open();
+        Assert.False(MapScene.Shown(MapScene.Piece(scroll, 0), "MapTransitionButton/Arrow"));
+    }
+
+    [Fact]
+    public void MapShiftStaysInRangeAndTheLastMapShowsItsTwentyLevels()
+    {
+        ScrollController scroll = MapScene.NewMap();
+
+        scroll.MapShift(100);
+        MapScene.Settle();
+
+        Assert.Equal(GameDefines.MapElementCount - 2, scroll.CurrentIndex);
+        Assert.Equal("511", MapScene.Text(MapScene.View(scroll, 1, 0)));
+        Assert.True(MapScene.View(scroll, 1, 19).gameObject.activeSelf);
+        Assert.Equal("530", MapScene.Text(MapScene.View(scroll, 1, 19)));
+        Assert.False(MapScene.Shown(MapScene.Piece(scroll, 1), "TopTransitionButton"));
+        // Completing the last level opens nothing past the end.
+        LevelsController.Instance.GetLevel(530).Stars = 3;
+
+        scroll.MapShift(-100);
+        MapScene.Settle();
+
+        Assert.Equal(0, scroll.CurrentIndex);
+        Assert.Equal("16", MapScene.Text(MapScene.View(scroll, 1, 0)));
+        Assert.False(MapScene.View(scroll, 1, 15).gameObject.activeSelf);
+    }
+}
