@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public static class MapScene
 {
-    private static Action<ButtonPress> listener;
+    private static List<ButtonPress> raised;
 
     /// <summary>
     /// A new map on fresh levels.
@@ -69,17 +69,16 @@ public static class MapScene
     }
 
     /// <summary>
-    /// The ButtonPress events raised from now on (the previous test's listener is removed).
+    /// The ButtonPress events raised from now on.
     /// </summary>
     public static List<ButtonPress> Listen()
     {
-        if (listener != null)
+        if (raised == null)
         {
-            Events.instance.RemoveListener(listener);
+            raised = new List<ButtonPress>();
+            Events.instance.AddListener<ButtonPress>(raised.Add);
         }
-        List<ButtonPress> raised = new List<ButtonPress>();
-        listener = raised.Add;
-        Events.instance.AddListener(listener);
+        raised.Clear();
         return raised;
     }
 

@@ -8,49 +8,18 @@ public class Events
 {
     public static readonly Events instance = new Events();
 
-    private Dictionary<Type, Action<object>> listeners = new Dictionary<Type, Action<object>>();
+    private Dictionary<Type, List<Delegate>> listeners = new Dictionary<Type, List<Delegate>>();
 
     /// <summary>
-    /// The wrapper each listener was added with, so it can be removed again.
-    /// </summary>
-    private Dictionary<Delegate, Action<object>> wrappers = new Dictionary<Delegate, Action<object>>();
-
-    /// <summary>
-    /// Adds a listener for events of type T; adding the same listener again does nothing.
+    /// Adds a listener for events of type T.
     /// </summary>
     public void AddListener<T>(Action<T> listener)
     {
-        if (wrappers.ContainsKey(listener))
+        if (!listeners.ContainsKey(typeof(T)))
         {
-            return;
+            listeners[typeof(T)] = new List<Delegate>();
         }
-
-        Action<object> wrapper = e => listener((T)e);
-        wrappers[listener] = wrapper;
-
-        Action<object> current;
-        listeners.TryGetValue(typeof(T), out current);
-        listeners[typeof(T)] = current + wrapper;
-    }
-
-    public void RemoveListener<T>(Action<T> listener)
-    {
-        Action<object> wrapper;
-        if (!wrappers.TryGetValue(listener, out wrapper))
-        {
-            return;
-        }
-        wrappers.Remove(listener);
-
-        Action<object> current = listeners[typeof(T)] - wrapper;
-        if (current == null)
-        {
-            listeners.Remove(typeof(T));
-        }
-        else
-        {
-            listeners[typeof(T)] = current;
-        }
+        listeners[typeof(T)].Add(listener);
     }
 
     /// <summary>
@@ -58,10 +27,13 @@ public class Events
     /// </summary>
     public void Raise(object e)
     {
-        Action<object> current;
-        if (listeners.TryGetValue(e.GetType(), out current))
+        List<Delegate> forType;
+        if (listeners.TryGetValue(e.GetType(), out forType))
         {
-            current(e);
+            foreach (Delegate listener in forType.ToArray())
+            {
+                listener.DynamicInvoke(e);
+            }
         }
     }
 }

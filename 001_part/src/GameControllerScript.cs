@@ -123,6 +123,7 @@ public class GameControllerScript : MonoBehaviour
     private float nextEffectTime;
     private bool moveMade;
     private bool moveEnded;
+    private bool victoryCheckPending;
 
     void Awake()
     {
@@ -254,9 +255,16 @@ public class GameControllerScript : MonoBehaviour
             EndMove();
             return;
         }
-        if (moveEnded || VictoryConditionManager.TimeConditionAvailable())
+        if (moveEnded)
         {
+            // A toffee tornado that has just arrived hits its cell on the next frame.
             moveEnded = false;
+            victoryCheckPending = true;
+            return;
+        }
+        if (victoryCheckPending || VictoryConditionManager.TimeConditionAvailable())
+        {
+            victoryCheckPending = false;
             CheckVictory();
         }
         gameSubState = GameSubStateEnum.WaitingForInput;
