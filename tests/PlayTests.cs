@@ -220,4 +220,20 @@ public class PlayTests
             Assert.Equal(rules.Contains("100000") ? GameControllerScript.GameStateEnum.Loose : GameControllerScript.GameStateEnum.Win, GameControllerScript.gameState);
         }
     }
+
+    [Fact]
+    public void EndOfMoveMovesTornadosAndSpreadsChocolate()
+    {
+        TestSetup.StartLevel("moves 20\nscores 100000\ncolours 6\nboard\n" +
+            "act|spp act|spp act|spp act|spp act|spp\nact act act act act\nact act act act act\nact act act tft sts|chs\nact act act act act\n");
+        Paint("RRBRY");
+        ToffeeTornado tornado = Assert.Single(GameControllerScript.ToffeeTornados);
+
+        Swipe(0, 2, 0, 3);
+
+        Assert.Equal(2, GameControllerScript.ToffeTornadoCracks.Count);
+        Assert.False(tornado.positionY == 1 && tornado.positionX == 3);
+        Assert.Null(GameControllerScript.GameBricks[tornado.positionY, tornado.positionX]);
+        Assert.Contains(Super.Chocolate, new[] { GameControllerScript.GameBricks[2, 4].BrickSuperType, GameControllerScript.GameBricks[0, 4].BrickSuperType });
+    }
 }
