@@ -16,12 +16,6 @@ namespace UnityEngine
         {
             colors[propertyName] = color;
         }
-
-        public Color GetColor(string propertyName)
-        {
-            Color color;
-            return colors.TryGetValue(propertyName, out color) ? color : Color.white;
-        }
     }
 
     public class TextAsset : Object
@@ -114,12 +108,6 @@ namespace UnityEngine
         public void SetInteger(string name, int value)
         {
             integers[name] = value;
-        }
-
-        public bool GetBool(string name)
-        {
-            bool value;
-            return bools.TryGetValue(name, out value) && value;
         }
 
         public void SetBool(string name, bool value)

@@ -124,11 +124,6 @@ namespace UnityEngine
             get { return new Vector3(0f, 1f, 0f); }
         }
 
-        public float magnitude
-        {
-            get { return Magnitude(this); }
-        }
-
         public static float Magnitude(Vector3 v)
         {
             return (float)Math.Sqrt(v.x * v.x + v.y * v.y + v.z * v.z);
