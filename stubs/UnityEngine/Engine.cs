@@ -51,7 +51,6 @@ namespace UnityEngine
             pressedObject = null;
             Input.Clear();
             Time.time = 0f;
-            Time.levelLoadTime = 0f;
             Time.frameCount = 0;
             PlayerPrefs.Unload();
         }
@@ -570,11 +569,12 @@ namespace UnityEngine
             get { return Engine.FrameTime; }
         }
 
-        internal static float levelLoadTime;
-
+        /// <summary>
+        /// The scene is loaded when the engine is reset, which also sets time back to 0.
+        /// </summary>
         public static float timeSinceLevelLoad
         {
-            get { return time - levelLoadTime; }
+            get { return time; }
         }
 
         public static int frameCount { get; internal set; }

@@ -40,11 +40,6 @@ namespace UnityEngine
             return new Vector2(a.x - b.x, a.y - b.y);
         }
 
-        public static Vector2 operator *(Vector2 a, float d)
-        {
-            return new Vector2(a.x * d, a.y * d);
-        }
-
         public static bool operator ==(Vector2 a, Vector2 b)
         {
             return Distance(a, b) < 1e-5f;
@@ -425,11 +420,6 @@ namespace UnityEngine
                 currentVelocity = deltaTime > 0f ? (output - originalTarget) / deltaTime : 0f;
             }
             return output;
-        }
-
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, float.PositiveInfinity, Time.deltaTime);
         }
     }
 }
