@@ -10,10 +10,10 @@ using System.Linq;
 public class GameLevelManagerScript
 {
     /// <summary>
-    /// The levels a player opens with keys from friends: the last level of every map but the final one.
+    /// The levels a player opens with keys from friends: the first level of every map but the first one.
     /// </summary>
     public static List<int> keyLevels = Enumerable.Range(1, GameDefines.MapElementCount - 1)
-        .Select(map => map * (GameDefines.MaxLevel / GameDefines.MapElementCount)).ToList();
+        .Select(map => map * (GameDefines.MaxLevel / GameDefines.MapElementCount) + 1).ToList();
 
     /// <summary>
     /// The level GameControllerScript plays.

@@ -158,8 +158,8 @@ public class LevelMapView : MonoBehaviour, IViewUpdate
         Vector2 buttonPos = LevelsController.Instance.GetButtonPosition(index);
         transitionButton.transform.localPosition = new Vector3(buttonPos.x, buttonPos.y, -5);
 
-        // The arrow shows only when level lastLevelNumber - 1 is open and starred, level
-        // lastLevelNumber is still closed and this is not the last map.
+        // The arrow shows only when the piece's last level (index lastLevelNumber - 1) is open and
+        // starred, the next piece's first level is still closed and this is not the last map.
         if (!LevelsController.Instance.GetLevel(lastLevelNumber - 1).IsOpen || LevelsController.Instance.GetLevel(lastLevelNumber - 1).Stars <= 0 || LevelsController.Instance.GetLevel(lastLevelNumber).IsOpen || lastLevelNumber >= GameLevelManagerScript.MaxLevel())
         {
             transitionButton.Active = false;

@@ -83,11 +83,11 @@ public class LevelsController
     }
 
     /// <summary>
-    /// The level with that number (1 .. MaxLevel).
+    /// The level at that index in the level list: index 0 is level 1.
     /// </summary>
-    public Level GetLevel(int number)
+    public Level GetLevel(int index)
     {
-        return levels[number - 1];
+        return levels[index];
     }
 
     /// <summary>
@@ -129,7 +129,7 @@ public class LevelsController
     {
         if (level.Number < levels.Length)
         {
-            Level next = GetLevel(level.Number + 1);
+            Level next = GetLevel(level.Number);
             if (!next.KeyLevel)
             {
                 next.Open();

@@ -13,6 +13,6 @@ public class UnlockNewLevelsWindow : Window
     /// </summary>
     public bool IsUnlockKeyValid(string friendId, int level)
     {
-        return !LevelsController.Instance.GetLevel(level).IsOpen;
+        return !LevelsController.Instance.GetLevel(level - 1).IsOpen;
     }
 }
