@@ -17,11 +17,20 @@ public class CustomButton : SuperButton
     public bool Active = true;
 
     /// <summary>
-    /// The button's own renderer.
+    /// The button's own renderer, on which LevelView paints the level's colour.
     /// </summary>
     public SpriteRenderer MyRenderer
     {
         get { return buttonSprite; }
+    }
+
+    /// <summary>
+    /// The release puts back the sprite shown before the press, such as the level's colour.
+    /// </summary>
+    public override void OnMouseDown()
+    {
+        buttonUp = buttonSprite.sprite;
+        base.OnMouseDown();
     }
 
     public override void DoAction()
