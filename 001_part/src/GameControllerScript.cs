@@ -654,6 +654,10 @@ public class GameControllerScript : MonoBehaviour
         {
             gameOver = true;
             gameState = state == VictoryConditionManager.VictoryState.Win ? GameStateEnum.Win : GameStateEnum.Loose;
+            if (gameState == GameStateEnum.Win)
+            {
+                LevelsController.Instance.GetLevel(GameLevelManagerScript.currentLevel - 1).Stars = VictoryConditionManager.GetStars();
+            }
         }
     }
 
