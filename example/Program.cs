@@ -4,13 +4,145 @@ using UnityEngine;
 /// <summary>
 /// Starts the game on a level (the first argument, default 1), prints the board, then plays the moves
 /// typed one a line as "y x y2 x2" (swipe the candy at row y, column x onto its neighbour at y2, x2)
-/// until the level is over or the input ends.
+/// until the level is over or the input ends. With the argument "map" it starts on the level map and
+/// takes presses one a line: a level number, up, down or quest; a pressed level is played, then the
+/// map is shown again.
 /// </summary>
 public static class Program
 {
+    /// <summary>
+    /// The map button pressed in the last frames, as the game's menus hear it through Events.
+    /// </summary>
+    private static ButtonPress pressed;
+
     public static void Main(string[] args)
     {
-        int level = args.Length > 0 ? int.Parse(args[0]) : 1;
+        if (args.Length > 0 && args[0] == "map")
+        {
+            PlayMap();
+        }
+        else
+        {
+            PlayLevel(args.Length > 0 ? int.Parse(args[0]) : 1);
+        }
+    }
+
+    private static void PlayMap()
+    {
+        Events.instance.AddListener<ButtonPress>(press => pressed = press);
+        ScrollController scroll = OpenMap(0);
+        PrintMap(scroll);
+
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            string command = line.Trim();
+            int number;
+            LevelView view = int.TryParse(command, out number) ? ViewOnScreen(scroll, number) : null;
+            if (view != null)
+            {
+                MapScene.Tap(MapScene.LevelButton(view).transform);
+            }
+            else if (command == "up" || command == "down")
+            {
+                int slot = command == "up" ? scroll.maxElementOnScreen - 1 : 0;
+                MapScene.Tap(MapScene.Piece(scroll, slot).Find(command == "up" ? "TopTransitionButton" : "BottomTransitionButton"));
+                MapScene.Settle();
+            }
+            else if (command == "quest")
+            {
+                int slot = MapScene.Shown(MapScene.Piece(scroll, 1), "MapTransitionButton/Arrow") ? 1 : 0;
+                MapScene.Tap(MapScene.Piece(scroll, slot).Find("MapTransitionButton"));
+            }
+            else
+            {
+                Console.WriteLine("Press a level on screen by its number, or type up, down or quest");
+                continue;
+            }
+
+            if (pressed != null && pressed.buttonName == "level_btn")
+            {
+                try
+                {
+                    PlayLevel(pressed.levelNum);
+                }
+                catch (ArgumentException e)
+                {
+                    Console.WriteLine(e.Message);
+                }
+                scroll = OpenMap(scroll.CurrentIndex);
+            }
+            else if (pressed != null)
+            {
+                Console.WriteLine(pressed.buttonName + " " + pressed.levelNum);
+            }
+            pressed = null;
+            PrintMap(scroll);
+        }
+    }
+
+    /// <summary>
+    /// A new map scene scrolled to that index.
+    /// </summary>
+    private static ScrollController OpenMap(int index)
+    {
+        Engine.Reset();
+        ScrollController scroll = MapScene.Build();
+        scroll.MapShift(index);
+        MapScene.Settle();
+        return scroll;
+    }
+
+    private static LevelView ViewOnScreen(ScrollController scroll, int number)
+    {
+        for (int slot = 0; slot < scroll.maxElementOnScreen; slot++)
+        {
+            foreach (LevelView view in MapScene.Piece(scroll, slot).GetComponentsInChildren<LevelView>(false))
+            {
+                if (MapScene.Text(view) == number.ToString())
+                {
+                    return view;
+                }
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// The pieces on screen from the top down: each level's number, then x when locked, a star for
+    /// each star, &lt; for the arrow on the level to play next and k for a key level; then the
+    /// buttons that show.
+    /// </summary>
+    private static void PrintMap(ScrollController scroll)
+    {
+        for (int slot = scroll.maxElementOnScreen - 1; slot >= 0; slot--)
+        {
+            Transform piece = MapScene.Piece(scroll, slot);
+            if (!piece.gameObject.activeSelf)
+            {
+                continue;
+            }
+            string text = "map " + (scroll.CurrentIndex + slot + 1) + ":";
+            foreach (LevelView view in piece.GetComponentsInChildren<LevelView>(false))
+            {
+                string stars = MapScene.Shown(view, "Stars") ? MapScene.SpriteName(view, "Stars") : "";
+                text += " " + MapScene.Text(view) + (MapScene.LevelButton(view).Active ? "" : "x")
+                    + stars.Replace("StarOne", "*").Replace("StarTwo", "**").Replace("StarThree", "***")
+                    + (MapScene.Shown(view, "Arrow") ? "<" : "") + (view.Model.KeyLevel ? "k" : "");
+            }
+            text += MapScene.Shown(piece, "MapTransitionButton/Arrow") ? " [quest]" : "";
+            text += MapScene.Shown(piece, "TopTransitionButton") ? " [up]" : "";
+            text += MapScene.Shown(piece, "BottomTransitionButton") ? " [down]" : "";
+            Console.WriteLine(text);
+        }
+    }
+
+    /// <summary>
+    /// Plays the level in a new game scene until it is over or the input ends.
+    /// </summary>
+    private static void PlayLevel(int level)
+    {
+        Engine.Reset();
         UnityEngine.Random.InitState(level);
         GameControllerScript controller = Scene.BuildGame(level);
         Console.WriteLine("Level " + level + ": " + VictoryConditionManager.GetVictoryConditionsTooltip().Replace("\n", " "));

@@ -1,22 +1,58 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class MapTests : IDisposable
 {
+    private static List<ButtonPress> raised;
+
     /// <summary>
     /// Other areas' tests expect the levels as the game starts them.
     /// </summary>
     public void Dispose()
     {
-        MapScene.ResetLevels();
+        ResetLevels();
+    }
+
+    /// <summary>
+    /// Clears LevelsController's private static instance by reflection, so the next use builds fresh
+    /// levels (only level 1 open).
+    /// </summary>
+    private static void ResetLevels()
+    {
+        typeof(LevelsController).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+    }
+
+    /// <summary>
+    /// A new map on fresh levels.
+    /// </summary>
+    private static ScrollController NewMap()
+    {
+        ResetLevels();
+        TestSetup.NewScene();
+        return MapScene.Build();
+    }
+
+    /// <summary>
+    /// The ButtonPress events raised from now on.
+    /// </summary>
+    private static List<ButtonPress> Listen()
+    {
+        if (raised == null)
+        {
+            raised = new List<ButtonPress>();
+            Events.instance.AddListener<ButtonPress>(raised.Add);
+        }
+        raised.Clear();
+        return raised;
     }
 
     [Fact]
     public void FirstMapsShowLevelOneOpenWithItsArrowAndTheOthersLocked()
     {
-        ScrollController scroll = MapScene.NewMap();
+        ScrollController scroll = NewMap();
 
         LevelView first = MapScene.View(scroll, 0, 0);
         Assert.Equal("1", MapScene.Text(first));
@@ -46,9 +82,9 @@ public class MapTests : IDisposable
     [Fact]
     public void CompletingLevelOneWithTwoStarsOpensLevelTwoAndShowsTheStars()
     {
-        ScrollController scroll = MapScene.NewMap();
+        ScrollController scroll = NewMap();
 
-        LevelsController.Instance.GetLevel(1).Stars = 2;
+        LevelsController.Instance.GetLevel(0).Stars = 2;
 
         LevelView first = MapScene.View(scroll, 0, 0);
         LevelView second = MapScene.View(scroll, 0, 1);
@@ -63,8 +99,8 @@ public class MapTests : IDisposable
     [Fact]
     public void TapOnAnOpenLevelRaisesLevelButtonAndALockedOneNothing()
     {
-        ScrollController scroll = MapScene.NewMap();
-        List<ButtonPress> raised = MapScene.Listen();
+        ScrollController scroll = NewMap();
+        List<ButtonPress> raised = Listen();
 
         MapScene.Tap(MapScene.View(scroll, 0, 1).transform);
         MapScene.Tap(MapScene.View(scroll, 1, 0).transform);
@@ -76,12 +112,14 @@ public class MapTests : IDisposable
         ButtonPress press = Assert.Single(raised);
         Assert.Equal("level_btn", press.buttonName);
         Assert.Equal(1, press.levelNum);
+        // The tap leaves the level's colour on its button.
+        Assert.Equal("MapBlue", MapScene.LevelButton(MapScene.View(scroll, 0, 0)).MyRenderer.sprite.name);
     }
 
     [Fact]
     public void TopArrowShiftsTheMapByOneAndTheBottomArrowBack()
     {
-        ScrollController scroll = MapScene.NewMap();
+        ScrollController scroll = NewMap();
         Assert.False(MapScene.Shown(MapScene.Piece(scroll, 0), "BottomTransitionButton"));
 
         MapScene.Tap(MapScene.Piece(scroll, 1).Find("TopTransitionButton"));
@@ -102,35 +140,54 @@ public class MapTests : IDisposable
     }
 
     [Fact]
-    public void QuestButtonShowsWhenTheLevelBeforeAKeyLevelIsCompleted()
+    public void QuestButtonShowsWhenTheLastLevelOfAMapIsCompletedAndAsksForTheKeyLevelAfterIt()
     {
-        ScrollController scroll = MapScene.NewMap();
-        for (int number = 1; number <= 13; number++)
+        ScrollController scroll = NewMap();
+        for (int index = 0; index < 14; index++)
         {
-            LevelsController.Instance.GetLevel(number).Stars = 1;
+            LevelsController.Instance.GetLevel(index).Stars = 1;
         }
         Assert.False(MapScene.Shown(MapScene.Piece(scroll, 0), "MapTransitionButton/Arrow"));
 
         LevelsController.Instance.GetLevel(14).Stars = 1;
 
-        // Level 15 is a key level: completing 14 does not open it, the quest button asks for it.
+        // Level 16, the first of map 2, is a key level: completing 15 does not open it, the quest button asks for it.
         Assert.False(LevelsController.Instance.GetLevel(15).IsOpen);
         Assert.True(MapScene.Shown(MapScene.Piece(scroll, 0), "MapTransitionButton/Arrow"));
 
-        // The map drawn again (back from a level) shows it too, until the key level opens.
+        // The map drawn again (back from a level) shows it too, until the key level opens with its map's pictures.
+        TestSetup.NewScene();
         scroll = MapScene.Build();
-        List<ButtonPress> raised = MapScene.Listen();
+        List<ButtonPress> raised = Listen();
         MapScene.Tap(MapScene.Piece(scroll, 0).Find("MapTransitionButton"));
-        Assert.Equal("questbutton_btn", Assert.Single(raised).buttonName);
+        ButtonPress press = Assert.Single(raised);
+        Assert.Equal(new object[] { "questbutton_btn", 16 }, new object[] { press.buttonName, press.levelNum });
         Assert.True(MapScene.Shown(MapScene.Piece(scroll, 0), "MapTransitionButton/Arrow"));
+        Assert.False(MapScene.Shown(MapScene.Piece(scroll, 1), "Pictures/Picture0"));
         LevelsController.Instance.GetLevel(15).Open();
         Assert.False(MapScene.Shown(MapScene.Piece(scroll, 0), "MapTransitionButton/Arrow"));
+        Assert.True(MapScene.Shown(MapScene.Piece(scroll, 1), "Pictures/Picture0"));
+    }
+
+    [Fact]
+    public void LevelWonInTheGameShowsItsStarsOnTheMapAndOpensTheNext()
+    {
+        ResetLevels();
+        PlayTests.Start("moves 1\nscores 50\nstars 50 100000 200000");
+        PlayTests.Paint("BNYMG", "GRBNY", "YMGRB", "BNYMG", "RRBRY");
+        Scene.Swipe(0, 2, 0, 3);
+
+        TestSetup.NewScene();
+        ScrollController scroll = MapScene.Build();
+
+        Assert.Equal("StarOne", MapScene.SpriteName(MapScene.View(scroll, 0, 0), "Stars"));
+        Assert.True(MapScene.LevelButton(MapScene.View(scroll, 0, 1)).Active);
     }
 
     [Fact]
     public void MapShiftStaysInRangeAndTheLastMapShowsItsTwentyLevels()
     {
-        ScrollController scroll = MapScene.NewMap();
+        ScrollController scroll = NewMap();
 
         scroll.MapShift(100);
         MapScene.Settle();
@@ -141,7 +198,7 @@ public class MapTests : IDisposable
         Assert.Equal("530", MapScene.Text(MapScene.View(scroll, 1, 19)));
         Assert.False(MapScene.Shown(MapScene.Piece(scroll, 1), "TopTransitionButton"));
         // Completing the last level opens nothing past the end.
-        LevelsController.Instance.GetLevel(530).Stars = 3;
+        LevelsController.Instance.GetLevel(529).Stars = 3;
 
         scroll.MapShift(-100);
         MapScene.Settle();

@@ -8,7 +8,7 @@ public class PlayTests
     /// <summary>
     /// A 5x5 jelly board (top row spawns) whose colours make no line, for the tests to paint on.
     /// </summary>
-    private static GameControllerScript Start(string rules)
+    internal static GameControllerScript Start(string rules)
     {
         GameControllerScript controller = TestSetup.StartLevel(rules + "\ncolours 6\nboard\n" +
             "jel|spp jel|spp jel|spp jel|spp jel|spp\njel jel jel jel jel\njel jel jel jel jel\njel jel jel jel jel\njel jel jel jel jel\n");
@@ -19,7 +19,7 @@ public class PlayTests
     /// <summary>
     /// Colours by letter (G R B N Y M), top row first.
     /// </summary>
-    private static void Paint(params string[] rows)
+    internal static void Paint(params string[] rows)
     {
         for (int r = 0; r < rows.Length; r++)
         {

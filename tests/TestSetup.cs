@@ -19,12 +19,12 @@ public static class TestSetup
     }
 
     /// <summary>
-    /// The game started on a level given as text (the level file format), after its first frame.
+    /// The game started on level 1 given as text (the level file format), after its first frame.
     /// </summary>
     public static GameControllerScript StartLevel(string levelText)
     {
         NewScene();
-        Engine.Register("Levels/900", new TextAsset(levelText));
-        return Scene.BuildGame(900);
+        Engine.Register("Levels/1", new TextAsset(levelText));
+        return Scene.BuildGame(1);
     }
 }

@@ -1,43 +1,23 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// Builds in code, as the example builds the game's scene, the level map: a ScrollController with two
-/// map pieces (twenty level views each, the quest and arrow buttons), the scene's SpriteManager and
-/// the map sheets Map/levelMap&lt;i&gt;.
+/// Builds in code what the map's scene holds: the game's settings, a ScrollController with two map
+/// pieces (twenty level views each, the quest and arrow buttons), the scene's SpriteManager and the
+/// map sheets Map/levelMap&lt;i&gt;.
 /// </summary>
 public static class MapScene
 {
-    private static List<ButtonPress> raised;
-
     /// <summary>
-    /// A new map on fresh levels.
-    /// </summary>
-    public static ScrollController NewMap()
-    {
-        ResetLevels();
-        return Build();
-    }
-
-    /// <summary>
-    /// Test-only: clears LevelsController's private static instance by reflection, so the next use
-    /// builds fresh levels (only level 1 open).
-    /// </summary>
-    public static void ResetLevels()
-    {
-        typeof(LevelsController).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-    }
-
-    /// <summary>
-    /// A new scene drawn from the levels as they are, after the pieces are filled.
+    /// The map drawn from the levels as they are, after the pieces are filled.
     /// </summary>
     public static ScrollController Build()
     {
-        TestSetup.NewScene();
-        new GameObject("SpriteManager").AddComponent<SpriteManager>().sprites.AddRange(Sprites("StarOne", "StarTwo", "StarThree"));
+        GameObject defines = Engine.Prefab("GameDefines");
+        defines.AddComponent<GameDefines>().DevelopmentBuildLabel = Child(defines, "DevelopmentBuildLabel");
+        UnityEngine.Object.Instantiate(defines);
+        new GameObject("SpriteManager").AddComponent<SpriteManager>().sprites.AddRange(Sprites("StarOne", "StarTwo", "StarThree", "MapBlue", "MapMagenta", "MapGreen", "MapOrange", "MapRed"));
         for (int i = 0; i < GameDefines.MapElementCount; i++)
         {
             GameObject sheet = Engine.Prefab("levelMap" + i);
@@ -52,6 +32,7 @@ public static class MapScene
         for (int slot = 0; slot < 2; slot++)
         {
             LevelMapView piece = ((GameObject)UnityEngine.Object.Instantiate(piecePrefab)).GetComponent<LevelMapView>();
+            piece.name = "Piece" + slot;
             piece.transform.parent = scroll.transform;
             piece.positionInPack = slot;
             piece.myMainScrollController = scroll;
@@ -69,20 +50,6 @@ public static class MapScene
     }
 
     /// <summary>
-    /// The ButtonPress events raised from now on.
-    /// </summary>
-    public static List<ButtonPress> Listen()
-    {
-        if (raised == null)
-        {
-            raised = new List<ButtonPress>();
-            Events.instance.AddListener<ButtonPress>(raised.Add);
-        }
-        raised.Clear();
-        return raised;
-    }
-
-    /// <summary>
     /// A press on the object, then a release the given distance to its right.
     /// </summary>
     public static void Tap(Transform target, float drag = 0f)
@@ -95,7 +62,7 @@ public static class MapScene
 
     public static Transform Piece(ScrollController scroll, int slot)
     {
-        return scroll.transform.GetChild(slot);
+        return scroll.transform.Find("Piece" + slot);
     }
 
     public static LevelView View(ScrollController scroll, int slot, int i)
