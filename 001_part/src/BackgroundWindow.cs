@@ -14,6 +14,14 @@ public class BackgroundWindow : Window
     }
 
     /// <summary>
+    /// Shows the inbox kept from the last run.
+    /// </summary>
+    void Start()
+    {
+        UpdateEnvelopeButton();
+    }
+
+    /// <summary>
     /// Shows the inbox count on the envelope; the envelope is hidden while the inbox is empty.
     /// </summary>
     public void UpdateEnvelopeButton()
