@@ -4,11 +4,17 @@ using UnityEngine;
 
 /// <summary>
 /// Builds in code what the map's scene holds: the game's settings, a ScrollController with two map
-/// pieces (twenty level views each, the quest and arrow buttons), the scene's SpriteManager and the
-/// map sheets Map/levelMap&lt;i&gt;.
+/// pieces (twenty level views each, the quest and arrow buttons), the scene's SpriteManager, the map
+/// sheets Map/levelMap&lt;i&gt;, and the friends' requests and inbox with their windows.
 /// </summary>
 public static class MapScene
 {
+    /// <summary>
+    /// The scene's contact manager and the friends window's list, set by Build.
+    /// </summary>
+    public static ContactManager contactManager;
+    public static ScrollControllerModificated friendsList;
+
     /// <summary>
     /// The map drawn from the levels as they are, after the pieces are filled.
     /// </summary>
@@ -37,6 +43,22 @@ public static class MapScene
             piece.positionInPack = slot;
             piece.myMainScrollController = scroll;
         }
+
+        GameObject social = new GameObject("Social");
+        contactManager = social.AddComponent<ContactManager>();
+        social.AddComponent<PubnubAdapter>().contactManager = contactManager;
+        new GameObject("UnlockWindow").AddComponent<UnlockNewLevelsWindow>();
+        BackgroundWindow background = new GameObject("Background").AddComponent<BackgroundWindow>();
+        background.envelope = new GameObject("Envelope");
+        background.envelopeText = background.envelope.AddComponent<TextMesh>();
+        // The friends window stands beside the map, so its rows and the map's buttons do not overlap.
+        GameObject window = new GameObject("PubNubWindow");
+        window.AddComponent<PubNubWindow>();
+        window.transform.position = new Vector3(100, 0, 0);
+        friendsList = Child(window, "List").AddComponent<ScrollControllerModificated>();
+        Scene.SetSerialized(friendsList, "itemPrefab", RowPrefab());
+        Scene.SetSerialized(friendsList, "contactManager", contactManager);
+
         Settle();
         return scroll;
     }
@@ -50,14 +72,22 @@ public static class MapScene
     }
 
     /// <summary>
-    /// A press on the object, then a release the given distance to its right.
+    /// A press at the point, then a release the given distance to its right.
     /// </summary>
-    public static void Tap(Transform target, float drag = 0f)
+    public static void Tap(Vector3 point, float drag = 0f)
     {
-        Engine.MouseDown(target.position);
+        Engine.MouseDown(point);
         Engine.Frame();
-        Engine.MouseUp(target.position + new Vector3(drag, 0, 0));
+        Engine.MouseUp(point + new Vector3(drag, 0, 0));
         Engine.Frame();
+    }
+
+    /// <summary>
+    /// A tap on the friends list's row i (rows are stacked 17 units apart from the list's origin).
+    /// </summary>
+    public static void TapRow(int i)
+    {
+        Tap(friendsList.transform.position + new Vector3(0, -17 * i, 0));
     }
 
     public static Transform Piece(ScrollController scroll, int slot)
@@ -108,6 +138,22 @@ public static class MapScene
         go.AddComponent<SpriteRenderer>();
         go.AddComponent<Collider2D>().size = new Vector2(10f, 10f);
         return go.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// A row: the button with its collider, a text and an icon; sprite "On" shows it selected.
+    /// </summary>
+    private static GameObject RowPrefab()
+    {
+        GameObject row = Engine.Prefab("Row");
+        SpriteRenderer sprite = row.AddComponent<SpriteRenderer>();
+        row.AddComponent<Collider2D>().size = new Vector2(40, 15);
+        SelectableButton button = row.AddComponent<SelectableButton>();
+        Scene.SetSerialized(button, "textMesh", Child(row, "Text").AddComponent<TextMesh>());
+        Scene.SetSerialized(button, "messageImage", Child(row, "Image").AddComponent<SpriteRenderer>());
+        Scene.SetSerialized(button, "background", sprite);
+        Scene.SetSerialized(button, "buttonSprites", Sprites("Off", "On"));
+        return row;
     }
 
     private static GameObject PiecePrefab()

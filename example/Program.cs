@@ -1,12 +1,15 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
 /// Starts the game on a level (the first argument, default 1), prints the board, then plays the moves
 /// typed one a line as "y x y2 x2" (swipe the candy at row y, column x onto its neighbour at y2, x2)
-/// until the level is over or the input ends. With the argument "map" it starts on the level map and
-/// takes presses one a line: a level number, up, down or quest; a pressed level is played, then the
-/// map is shown again.
+/// until the level is over or the input ends. With the arguments "map PLAYER [FRIEND_ID:NAME ...]" it
+/// signs the player in with those friends and starts on the level map; it takes presses one a line (a
+/// level number, up, down, quest, and in the friends window lives, inbox, tap I and send), plays a
+/// pressed level and then shows the map again.
 /// </summary>
 public static class Program
 {
@@ -19,7 +22,7 @@ public static class Program
     {
         if (args.Length > 0 && args[0] == "map")
         {
-            PlayMap();
+            PlayMap(args);
         }
         else
         {
@@ -27,8 +30,14 @@ public static class Program
         }
     }
 
-    private static void PlayMap()
+    private static void PlayMap(string[] args)
     {
+        List<FacebookFriend> friends = new List<FacebookFriend>();
+        foreach (string friend in args.Skip(2))
+        {
+            friends.Add(new FacebookFriend(friend.Substring(friend.IndexOf(':') + 1), friend.Split(':')[0], true));
+        }
+        FacebookAPI.SignIn(args.Length > 1 ? args[1] : "player", friends.ToArray());
         Events.instance.AddListener<ButtonPress>(press => pressed = press);
         ScrollController scroll = OpenMap(0);
         PrintMap(scroll);
@@ -36,32 +45,49 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            string command = line.Trim();
+            string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            string command = words.Length > 0 ? words[0] : "";
             int number;
             LevelView view = int.TryParse(command, out number) ? ViewOnScreen(scroll, number) : null;
             if (view != null)
             {
-                MapScene.Tap(MapScene.LevelButton(view).transform);
+                MapScene.Tap(MapScene.LevelButton(view).transform.position);
             }
             else if (command == "up" || command == "down")
             {
                 int slot = command == "up" ? scroll.maxElementOnScreen - 1 : 0;
-                MapScene.Tap(MapScene.Piece(scroll, slot).Find(command == "up" ? "TopTransitionButton" : "BottomTransitionButton"));
-                MapScene.Settle();
+                MapScene.Tap(MapScene.Piece(scroll, slot).Find(command == "up" ? "TopTransitionButton" : "BottomTransitionButton").position);
             }
             else if (command == "quest")
             {
                 int slot = MapScene.Shown(MapScene.Piece(scroll, 1), "MapTransitionButton/Arrow") ? 1 : 0;
-                MapScene.Tap(MapScene.Piece(scroll, slot).Find("MapTransitionButton"));
+                MapScene.Tap(MapScene.Piece(scroll, slot).Find("MapTransitionButton").position);
+            }
+            else if (command == "lives" || command == "inbox")
+            {
+                MapScene.friendsList.UpdateContactList(command == "lives" ? PubnubWindowType.LivesRequestWindow : PubnubWindowType.InboxWindow);
+            }
+            else if (command == "tap" && words.Length == 2 && int.TryParse(words[1], out number))
+            {
+                MapScene.TapRow(number);
+            }
+            else if (command == "send")
+            {
+                Send();
             }
             else
             {
-                Console.WriteLine("Press a level on screen by its number, or type up, down or quest");
+                Console.WriteLine("Press a level on screen by its number, or type up, down, quest, lives, inbox, tap I or send");
                 continue;
             }
+            // The engine keeps running while the player reads the screen.
+            Engine.Frames(100);
 
             if (pressed != null && pressed.buttonName == "level_btn")
             {
+                // The map scene unloads: its boxes are kept, as the game keeps them on pause and quit.
+                MapScene.contactManager.SaveOutboxMessagesToPlayerPrefs();
+                MapScene.contactManager.SaveInboxMessagesToPlayerPrefs();
                 try
                 {
                     PlayLevel(pressed.levelNum);
@@ -75,9 +101,36 @@ public static class Program
             else if (pressed != null)
             {
                 Console.WriteLine(pressed.buttonName + " " + pressed.levelNum);
+                if (pressed.buttonName == "questbutton_btn")
+                {
+                    Window.levelSet = pressed.levelNum;
+                    MapScene.friendsList.UpdateContactList(PubnubWindowType.UnblockRequestWindow);
+                    Engine.Frames(100);
+                }
             }
             pressed = null;
             PrintMap(scroll);
+        }
+        Engine.Quit();
+    }
+
+    /// <summary>
+    /// What the friends window's send button does for an open lives or key list: the request to each
+    /// selected friend, kept in the outbox.
+    /// </summary>
+    private static void Send()
+    {
+        PubnubWindowType type = MapScene.contactManager.currWindowType;
+        if (type != PubnubWindowType.LivesRequestWindow && type != PubnubWindowType.UnblockRequestWindow)
+        {
+            return;
+        }
+        bool lives = type == PubnubWindowType.LivesRequestWindow;
+        foreach (Contact contact in MapScene.contactManager.GetCurrentSelectableContacts(type).Where(c => c.selected).ToList())
+        {
+            PubnubAdapter.SendMessage(contact.ID, lives ? Constants.LIVES_REQUEST : Constants.UNBLOCK_REQUEST, lives ? 0 : Window.levelSet);
+            MapScene.contactManager.AddOutboxMessage(contact.ID, lives ? Constants.OUTBOX_LIVES_REQUEST_KEY : Constants.OUTBOX_UNBLOCK_REQUEST_KEY);
+            Console.WriteLine((lives ? Constants.LIVES_REQUEST : Constants.UNBLOCK_REQUEST) + " sent to " + contact.Name);
         }
     }
 
@@ -111,7 +164,7 @@ public static class Program
     /// <summary>
     /// The pieces on screen from the top down: each level's number, then x when locked, a star for
     /// each star, &lt; for the arrow on the level to play next and k for a key level; then the
-    /// buttons that show.
+    /// buttons that show. Then the envelope's count and the rows of the friends window's list.
     /// </summary>
     private static void PrintMap(ScrollController scroll)
     {
@@ -134,6 +187,12 @@ public static class Program
             text += MapScene.Shown(piece, "TopTransitionButton") ? " [up]" : "";
             text += MapScene.Shown(piece, "BottomTransitionButton") ? " [down]" : "";
             Console.WriteLine(text);
+        }
+        Console.WriteLine("envelope: " + (Window.backgroundWindow.envelope.activeSelf ? Window.backgroundWindow.envelopeText.text : "hidden"));
+        SelectableButton[] rows = MapScene.friendsList.GetComponentsInChildren<SelectableButton>(true);
+        for (int i = 0; i < rows.Length; i++)
+        {
+            Console.WriteLine("row " + i + ": " + rows[i].GetComponentInChildren<TextMesh>().text.Replace("\n", " ") + (rows[i].Selected ? " (selected)" : ""));
         }
     }
 

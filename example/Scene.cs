@@ -177,7 +177,7 @@ public static class Scene
         return Child(parent, name).AddComponent<T>();
     }
 
-    private static void SetSerialized(object target, string field, object value)
+    public static void SetSerialized(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }

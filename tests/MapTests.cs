@@ -102,13 +102,13 @@ public class MapTests : IDisposable
         ScrollController scroll = NewMap();
         List<ButtonPress> raised = Listen();
 
-        MapScene.Tap(MapScene.View(scroll, 0, 1).transform);
-        MapScene.Tap(MapScene.View(scroll, 1, 0).transform);
+        MapScene.Tap(MapScene.View(scroll, 0, 1).transform.position);
+        MapScene.Tap(MapScene.View(scroll, 1, 0).transform.position);
         // A drag that ends away from the press is no tap.
-        MapScene.Tap(MapScene.View(scroll, 0, 0).transform, 25f);
+        MapScene.Tap(MapScene.View(scroll, 0, 0).transform.position, 25f);
         Assert.Empty(raised);
 
-        MapScene.Tap(MapScene.View(scroll, 0, 0).transform);
+        MapScene.Tap(MapScene.View(scroll, 0, 0).transform.position);
         ButtonPress press = Assert.Single(raised);
         Assert.Equal("level_btn", press.buttonName);
         Assert.Equal(1, press.levelNum);
@@ -122,7 +122,7 @@ public class MapTests : IDisposable
         ScrollController scroll = NewMap();
         Assert.False(MapScene.Shown(MapScene.Piece(scroll, 0), "BottomTransitionButton"));
 
-        MapScene.Tap(MapScene.Piece(scroll, 1).Find("TopTransitionButton"));
+        MapScene.Tap(MapScene.Piece(scroll, 1).Find("TopTransitionButton").position);
         MapScene.Settle();
 
         Assert.Equal(1, scroll.CurrentIndex);
@@ -131,7 +131,7 @@ public class MapTests : IDisposable
         Assert.Equal("MapBackground3", MapScene.SpriteName(MapScene.Piece(scroll, 1), "Background"));
         Assert.Equal("31", MapScene.Text(MapScene.View(scroll, 1, 0)));
 
-        MapScene.Tap(MapScene.Piece(scroll, 0).Find("BottomTransitionButton"));
+        MapScene.Tap(MapScene.Piece(scroll, 0).Find("BottomTransitionButton").position);
         MapScene.Settle();
 
         Assert.Equal(0, scroll.CurrentIndex);
@@ -159,7 +159,7 @@ public class MapTests : IDisposable
         TestSetup.NewScene();
         scroll = MapScene.Build();
         List<ButtonPress> raised = Listen();
-        MapScene.Tap(MapScene.Piece(scroll, 0).Find("MapTransitionButton"));
+        MapScene.Tap(MapScene.Piece(scroll, 0).Find("MapTransitionButton").position);
         ButtonPress press = Assert.Single(raised);
         Assert.Equal(new object[] { "questbutton_btn", 16 }, new object[] { press.buttonName, press.levelNum });
         Assert.True(MapScene.Shown(MapScene.Piece(scroll, 0), "MapTransitionButton/Arrow"));

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
@@ -38,11 +39,13 @@ public class SocialTests
     }
 
     [Fact]
-    public void LivesRequestReachesTheFriendsInboxWithTheSendersName()
+    public void LivesRequestReachesTheFriendsInboxThroughTheServersFileWithTheSendersName()
     {
         SocialScene.Player("mail-a", SocialScene.Friend("Bob", "mail-b"));
         PubnubAdapter.SendMessage("mail-b", Constants.LIVES_REQUEST);
         Engine.Frames(60);
+        // The server starts again: it reads its mailbox from the file.
+        typeof(SocialAPI).GetField("mailbox", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 
         SocialScene b = SocialScene.Player("mail-b", SocialScene.Friend("Alice", "mail-a"));
         Engine.Frames(2);
@@ -82,7 +85,7 @@ public class SocialTests
         Assert.Equal("Alice asks\nyou to send a life!", rows[0].GetComponentInChildren<TextMesh>().text);
         Assert.Equal("Cy\ngave you a life!", rows[1].GetComponentInChildren<TextMesh>().text);
 
-        SocialScene.TapRow(1);
+        MapScene.TapRow(1);
         Assert.Equal(new[] { false, true }, rows.Select(r => r.Selected));
         Assert.Equal("On", rows[1].GetComponent<SpriteRenderer>().sprite.name);
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -11,6 +12,15 @@ using Xunit;
 /// </summary>
 public static class TestSetup
 {
+    /// <summary>
+    /// A server mailbox file of the run's own, before any test reaches the server.
+    /// </summary>
+    [ModuleInitializer]
+    internal static void NewMailbox()
+    {
+        Environment.SetEnvironmentVariable("MAILBOX_PATH", Path.Combine(Path.GetTempPath(), "mailbox-" + Guid.NewGuid() + ".json"));
+    }
+
     public static void NewScene()
     {
         Engine.Reset();
