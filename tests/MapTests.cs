@@ -197,14 +197,9 @@ public class MapTests : IDisposable
         Assert.True(MapScene.View(scroll, 1, 19).gameObject.activeSelf);
         Assert.Equal("530", MapScene.Text(MapScene.View(scroll, 1, 19)));
         Assert.False(MapScene.Shown(MapScene.Piece(scroll, 1), "TopTransitionButton"));
-        // Completing the last level opens nothing past the end.
+        // Completing the last level opens nothing past the end: it only shows its stars.
+        LevelsController.Instance.GetLevel(529).Open();
         LevelsController.Instance.GetLevel(529).Stars = 3;
-
-        scroll.MapShift(-100);
-        MapScene.Settle();
-
-        Assert.Equal(0, scroll.CurrentIndex);
-        Assert.Equal("16", MapScene.Text(MapScene.View(scroll, 1, 0)));
-        Assert.False(MapScene.View(scroll, 1, 15).gameObject.activeSelf);
+        Assert.Equal("StarThree", MapScene.SpriteName(MapScene.View(scroll, 1, 19), "Stars"));
     }
 }

@@ -160,7 +160,7 @@ public class LevelMapView : MonoBehaviour, IViewUpdate
 
         // The arrow shows only when the piece's last level (index lastLevelNumber - 1) is open and
         // starred, the next piece's first level is still closed and this is not the last map.
-        if (!LevelsController.Instance.GetLevel(lastLevelNumber - 1).IsOpen || LevelsController.Instance.GetLevel(lastLevelNumber - 1).Stars <= 0 || LevelsController.Instance.GetLevel(lastLevelNumber).IsOpen || lastLevelNumber >= GameLevelManagerScript.MaxLevel())
+        if (lastLevelNumber >= GameLevelManagerScript.MaxLevel() || !LevelsController.Instance.GetLevel(lastLevelNumber - 1).IsOpen || LevelsController.Instance.GetLevel(lastLevelNumber - 1).Stars <= 0 || LevelsController.Instance.GetLevel(lastLevelNumber).IsOpen)
         {
             transitionButton.Active = false;
             transitionButton.transform.FindChild("Arrow").gameObject.SetActive(false);
@@ -372,7 +372,7 @@ public class LevelMapView : MonoBehaviour, IViewUpdate
 
         // lastLevelNumber is 0 until UpdateMapPiece has filled the piece.
         if (lastLevelNumber == 0) return;
-        if (LevelsController.Instance.GetLevel(lastLevelNumber - 1).IsOpen && LevelsController.Instance.GetLevel(lastLevelNumber - 1).Stars > 0 && !LevelsController.Instance.GetLevel(lastLevelNumber).IsOpen)
+        if (lastLevelNumber < GameLevelManagerScript.MaxLevel() && LevelsController.Instance.GetLevel(lastLevelNumber - 1).IsOpen && LevelsController.Instance.GetLevel(lastLevelNumber - 1).Stars > 0 && !LevelsController.Instance.GetLevel(lastLevelNumber).IsOpen)
         {
             transitionButton.Active = true;
             transitionButton.transform.FindChild("Arrow").gameObject.SetActive(true);
