@@ -5,13 +5,8 @@ public class ServerTime
 {
     public static readonly ServerTime Instance = new ServerTime();
 
-    /// <summary>
-    /// A test sets this to play an unreachable server, which answers time 0.
-    /// </summary>
-    public static bool Offline = false;
-
     public void GetServerTime(Action<int> callback)
     {
-        callback(Offline ? 0 : (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        callback((int)DateTimeOffset.UtcNow.ToUnixTimeSeconds());
     }
 }

@@ -43,7 +43,8 @@ public class SocialAPI
     /// </summary>
     public void SendMessage(SocialAPIMessage[] messages)
     {
-        int now = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        int now = 0;
+        ServerTime.Instance.GetServerTime(time => now = time);
         foreach (SocialAPIMessage message in messages)
         {
             message.timeStamp = now;

@@ -194,10 +194,5 @@ namespace UnityEngine
             hit.collider = Engine.ColliderAt(origin, layerMask);
             return hit;
         }
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
-        {
-            return Raycast(origin, direction, float.PositiveInfinity, -1);
-        }
     }
 }

@@ -90,11 +90,6 @@ namespace UnityEngine
             mouseEvents.Add(new KeyValuePair<bool, Vector3>(false, position));
         }
 
-        public static void Pause(bool paused)
-        {
-            SendToAll("OnApplicationPause", paused);
-        }
-
         /// <summary>
         /// Sends OnApplicationQuit, then saves PlayerPrefs as the engine does on quit.
         /// </summary>
@@ -201,13 +196,13 @@ namespace UnityEngine
             }
         }
 
-        private static void SendToAll(string message, params object[] args)
+        private static void SendToAll(string message)
         {
             foreach (MonoBehaviour b in behaviours.ToArray())
             {
                 if (b.awoken && !b.destroyed && InScene(b.gameObject) && b.gameObject.activeInHierarchy)
                 {
-                    Call(b, message, args);
+                    Call(b, message);
                 }
             }
         }
@@ -598,14 +593,6 @@ namespace UnityEngine
         public static int Range(int min, int max)
         {
             return max <= min ? min : generator.Next(min, max);
-        }
-
-        /// <summary>
-        /// Both ends inclusive.
-        /// </summary>
-        public static float Range(float min, float max)
-        {
-            return min + (float)generator.NextDouble() * (max - min);
         }
     }
 

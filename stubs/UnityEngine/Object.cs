@@ -46,11 +46,6 @@ namespace UnityEngine
             return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         }
 
-        public override string ToString()
-        {
-            return name;
-        }
-
         private static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o.destroyed;
@@ -90,11 +85,6 @@ namespace UnityEngine
         private bool active = true;
 
         public int layer;
-
-        public GameObject()
-            : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
@@ -159,11 +149,6 @@ namespace UnityEngine
         {
             T[] found = GetComponentsInChildren<T>(false);
             return found.Length > 0 ? found[0] : default(T);
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
         }
 
         /// <summary>
@@ -306,16 +291,6 @@ namespace UnityEngine
             get { return parentTransform == null ? this : parentTransform.root; }
         }
 
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
-
         public Vector3 position
         {
             get { return parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition); }
@@ -358,11 +333,6 @@ namespace UnityEngine
         private static float Divide(float value, float by)
         {
             return by == 0f ? 0f : value / by;
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
         }
 
         public void Translate(Vector3 translation, Space relativeTo)
@@ -432,27 +402,13 @@ namespace UnityEngine
             Engine.StopCoroutines(this, co => co.methodName == methodName);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Engine.StopCoroutines(this, co => co.routine == routine);
-        }
-
-        public void StopCoroutine(Coroutine coroutine)
-        {
-            Engine.StopCoroutines(this, co => co == coroutine);
-        }
-
         public void StopAllCoroutines()
         {
             Engine.StopCoroutines(this, co => true);
         }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -462,11 +418,11 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
+    public sealed class WaitForFixedUpdate
     {
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
