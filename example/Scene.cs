@@ -15,7 +15,6 @@ public static class Scene
     public static GameControllerScript BuildGame(int level)
     {
         GameLevelManagerScript.currentLevel = level;
-        Engine.Register("TextEffect", TextEffectPrefab());
 
         GameObject controllerObject = new GameObject("GameController");
         GameField field = controllerObject.AddComponent<GameField>();
@@ -247,12 +246,5 @@ public static class Scene
         Child<SpriteRenderer>(tornado, "Sprite");
         Child<ParticleSystem>(tornado, "Effect");
         return tornado;
-    }
-
-    private static GameObject TextEffectPrefab()
-    {
-        GameObject effect = Engine.Prefab("TextEffect");
-        effect.AddComponent<TextEffect>().textMesh = effect.AddComponent<TextMesh>();
-        return effect;
     }
 }

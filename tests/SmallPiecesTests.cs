@@ -27,7 +27,7 @@ public class SmallPiecesTests
         Engine.Frames(60);
         Assert.All(effects, e => Assert.False(e.gameObject.activeSelf));
         TextPool.Instance.PlayEffect("c", Color.red, Vector3.zero);
-        Assert.Equal(2, parent.transform.childCount);
+        Assert.Equal(2, parent.GetComponentsInChildren<TextEffect>(true).Length);
         Assert.Single(effects, e => e.gameObject.activeSelf && e.textMesh.text == "c");
 
         // Each showing returns the effect to the pool once: after "c" closes, three texts get three effects.

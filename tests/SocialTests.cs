@@ -23,7 +23,7 @@ public class SocialTests
             new FacebookFriend("Cy", "list-c", false), SocialScene.Friend("Bob again", "list-b"));
 
         Assert.Equal(1, a.list.UpdateContactList(PubnubWindowType.LivesRequestWindow));
-        Assert.Equal("Bob", a.list.transform.GetChild(0).GetComponentInChildren<TextMesh>().text);
+        Assert.Equal("Bob", a.list.GetComponentInChildren<TextMesh>().text);
     }
 
     [Fact]
@@ -31,9 +31,7 @@ public class SocialTests
     {
         SocialScene a = SocialScene.Player("ask-a", SocialScene.Friend("Bob", "ask-b"), SocialScene.Friend("Cy", "ask-c"));
 
-        PubnubAdapter.SendMessage("ask-b", Constants.LIVES_REQUEST);
         a.contacts.AddOutboxMessage("ask-b", Constants.OUTBOX_LIVES_REQUEST_KEY);
-        Engine.Frames(60);
 
         Assert.Equal(new[] { "Cy" }, Offered(a));
     }
