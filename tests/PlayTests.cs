@@ -110,6 +110,19 @@ public class PlayTests
     }
 
     [Fact]
+    public void CandiesSlideRoundAStoneIntoTheCellsUnderIt()
+    {
+        TestSetup.StartLevel("moves 20\nscores 100000\ncolours 6\nboard\n" +
+            "act|spp act|spp act|spp\nact stn act\nact act act\nact act act\n");
+        Paint("GBR", "RRB");
+
+        Swipe(1, 2, 0, 2);
+
+        Assert.NotNull(GameControllerScript.GameBricks[1, 1]);
+        Assert.NotNull(GameControllerScript.GameBricks[0, 1]);
+    }
+
+    [Fact]
     public void SwappedSpecialsPlayTheirPairEffect()
     {
         // Each pair: the two pieces put on (2,1) and (2,2), and the cells its effect must clear.

@@ -243,7 +243,7 @@ public class GameControllerScript : MonoBehaviour
                 gameSubState = GameSubStateEnum.WaitingForInput;
                 return;
         }
-        if (DropCandies() || GameField.CheckIfAnyCandyCanBeTeleported(this) || SpawnCandies() || ExplodePackedCandies() || MatchLines(null, null))
+        if (DropCandies(false) || GameField.CheckIfAnyCandyCanBeTeleported(this) || SpawnCandies() || DropCandies(true) || ExplodePackedCandies() || MatchLines(null, null))
         {
             gameSubState = GameSubStateEnum.BrickIsMovingDown;
             return;
@@ -513,8 +513,10 @@ public class GameControllerScript : MonoBehaviour
 
     /// <summary>
     /// Each empty cell takes the nearest movable candy above it in its column, if the way is free.
+    /// With diagonal (once nothing falls or spawns) one such cell takes instead a candy from a
+    /// neighbouring column one row up, which slides round the corner of what blocks the way.
     /// </summary>
-    private bool DropCandies()
+    private bool DropCandies(bool diagonal)
     {
         bool moved = false;
         for (int x = 0; x < horisontalSize; x++)
@@ -539,6 +541,18 @@ public class GameControllerScript : MonoBehaviour
                         moved = true;
                     }
                     break;
+                }
+                for (int side = -1; diagonal && side <= 1; side += 2)
+                {
+                    PlaneScript brick = ItemIsInMatrixAndNotNull(y + 1, x + side) ? GameBricks[y + 1, x + side] : null;
+                    if (brick != null && brick.IsCandyAllowedToBeMoved() && gameField.IsBlockAllowedToMoveLikeThis(x, y, y))
+                    {
+                        Vector3 corner = (GetBrickPosition(x + side, y + 1) + GetBrickPosition(x, y)) / 2;
+                        GameBricks[y + 1, x + side] = null;
+                        PlaceBrick(brick, y, x);
+                        brick.startMoving(brick.moveToX, brick.moveToY, corner.x, corner.y);
+                        return true;
+                    }
                 }
             }
         }
