@@ -123,6 +123,19 @@ public class PlayTests
     }
 
     [Fact]
+    public void ALineThroughAJellyfishSendsItToTheJellies()
+    {
+        GameControllerScript controller = TestSetup.StartLevel("moves 20\nscores 100000\ncolours 6\ncandy 0 0 2 10\nboard\n" +
+            "act|spp act|spp act|spp act|spp\njel act act jel\nact act act act\n");
+        Assert.Equal(Super.JellyFish, GameControllerScript.GameBricks[0, 0].BrickSuperType);
+        Paint("RRBR");
+
+        Swipe(0, 2, 0, 3);
+
+        Assert.Equal(0, controller.gameField.JellyCount());
+    }
+
+    [Fact]
     public void SwappedSpecialsPlayTheirPairEffect()
     {
         // Each pair: the two pieces put on (2,1) and (2,2), and the cells its effect must clear.

@@ -113,6 +113,11 @@ public class GameControllerScript : MonoBehaviour
     public int maxBombsOnField;
     public int maxCoilsOnField;
     public int bombTimer;
+    /// <summary>
+    /// The level's starting candies: y, x and the codes of colour, super type and orientation (0 when
+    /// left out).
+    /// </summary>
+    public List<int[]> startingCandies = new List<int[]>();
     public int cherriesOnField;
     public int bombsOnField;
     public int coilsOnField;
@@ -176,7 +181,9 @@ public class GameControllerScript : MonoBehaviour
                 }
                 if (gameField.CandyIsAllowedAtThisPosition(y, x))
                 {
-                    GameBricks[y, x] = CreateGameBrick(y, x, 0, ColourMakingNoLine(y, x), PlaneScript.BrickSuperTypeEnum.Regular, PlaneScript.BrickOrientationEnum.Horisontal, 1);
+                    int[] candy = startingCandies.FirstOrDefault(c => c[0] == y && c[1] == x);
+                    GameBricks[y, x] = candy != null ? CreateGameBrick(y, x, 0, PlaneScript.getBrickTypeByInt(candy[2]), PlaneScript.getBrickSuperTypeByInt(candy[3]), PlaneScript.getBrickOrientationTypeByInt(candy[4]), 1)
+                        : CreateGameBrick(y, x, 0, ColourMakingNoLine(y, x), PlaneScript.BrickSuperTypeEnum.Regular, PlaneScript.BrickOrientationEnum.Horisontal, 1);
                 }
             }
         }

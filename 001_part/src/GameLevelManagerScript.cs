@@ -26,8 +26,9 @@ public class GameLevelManagerScript
     }
 
     /// <summary>
-    /// Reads Resources "Levels/&lt;number&gt;": sets the level's victory conditions, stars, colours and
-    /// bomb and coil limits, and returns its cells indexed [y, x] with row 0 at the bottom.
+    /// Reads Resources "Levels/&lt;number&gt;": sets the level's victory conditions, stars, colours,
+    /// bomb and coil limits and starting candies, and returns its cells indexed [y, x] with row 0 at
+    /// the bottom.
     /// </summary>
     public static string[,] ReadLevel(int number, GameControllerScript gameController)
     {
@@ -41,6 +42,7 @@ public class GameLevelManagerScript
         gameController.colours.Clear();
         gameController.maxBombsOnField = 0;
         gameController.maxCoilsOnField = 0;
+        gameController.startingCandies.Clear();
         List<string[]> rows = new List<string[]>();
         bool board = false;
         foreach (string line in levelFile.text.Split('\n').Select(l => l.Trim()).Where(l => l != string.Empty && !l.StartsWith("#")))
@@ -94,6 +96,9 @@ public class GameLevelManagerScript
                     break;
                 case "coils":
                     gameController.maxCoilsOnField = int.Parse(words[1]);
+                    break;
+                case "candy":
+                    gameController.startingCandies.Add(words.Skip(1).Concat(new[] { "0" }).Select(int.Parse).ToArray());
                     break;
                 case "board":
                     board = true;
