@@ -262,4 +262,19 @@ public class PlayTests
         Assert.Null(GameControllerScript.GameBricks[tornado.positionY, tornado.positionX]);
         Assert.Contains(Super.Chocolate, new[] { GameControllerScript.GameBricks[2, 4].BrickSuperType, GameControllerScript.GameBricks[0, 4].BrickSuperType });
     }
+
+    [Fact]
+    public void AStripedRayThroughTheTornadoRemovesIt()
+    {
+        GameControllerScript controller = TestSetup.StartLevel("moves 20\nscores 100000\ncolours 6\nboard\n" +
+            "act|spp act|spp act|spp act|spp act|spp\nact act act act act\nact act act act act\nact act act act tft\n");
+        Paint("RRBR");
+        GameControllerScript.GameBricks[0, 0].SilentDie();
+        GameControllerScript.GameBricks[0, 0] = controller.CreateGameBrick(0, 0, 0, PlaneScript.BrickTypeEnum.RedBrick, Super.Striped, PlaneScript.BrickOrientationEnum.Horisontal, 1);
+
+        Swipe(0, 2, 0, 3);
+
+        Assert.Empty(GameControllerScript.ToffeeTornados);
+        Assert.Single(GameControllerScript.ToffeTornadoCracks);
+    }
 }

@@ -12,7 +12,7 @@ public abstract class AbstractDestroyEffect
 
     /// <summary>
     /// Queues the brick at the cell unless it is queued already; with hitEmptyCell a cell that holds no
-    /// brick takes the hit itself.
+    /// brick takes the hit itself, and so does a live toffee tornado on it.
     /// </summary>
     public static void MarkCandyForDestroy(GameControllerScript gameController, PlaneScript initiator, GameControllerScript.VectorXY cell, bool hitEmptyCell)
     {
@@ -21,7 +21,7 @@ public abstract class AbstractDestroyEffect
         {
             if (hitEmptyCell)
             {
-                gameController.gameField.Hit(cell.Y, cell.X, gameController, true, true, false);
+                gameController.gameField.Hit(cell.Y, cell.X, gameController, true, true, true);
             }
             return;
         }
