@@ -91,11 +91,16 @@ public class PlayTests
     public void LongerAndCrossingLinesLeaveSpecialCandies()
     {
         // Four in a row leave a striped candy on the swapped cell, five a MegaCandy, two crossing lines a packed one.
-        Start("moves 20\nscores 100000");
+        GameControllerScript controller = Start("moves 20\nscores 100000");
         Paint("BNYMG", "GRBNY", "YMGRB", "BNRMG", "RRBRY");
+        GameControllerScript.GameBricks[1, 2].SilentDie();
+        GameControllerScript.GameBricks[1, 2] = controller.CreateGameBrick(1, 2, 0, PlaneScript.BrickTypeEnum.RedBrick, Super.Striped, PlaneScript.BrickOrientationEnum.Vertical, 1);
         SwipeUntilResolved(1, 2, 0, 2);
         Assert.Equal(Super.Striped, GameControllerScript.GameBricks[0, 2].BrickSuperType);
         Assert.Equal(PlaneScript.BrickOrientationEnum.Horisontal, GameControllerScript.GameBricks[0, 2].BrickOrientation);
+        Engine.Frame();
+        // The line scores its three plain candies; the swapped column-striped one scores in its own effect, with its jelly and the four candies it destroys.
+        Assert.Equal(3 * 20 + 120 + 1000 + 4 * 20, GameControllerScript.score);
 
         Start("moves 20\nscores 100000");
         Paint("BNYMG", "GRBNY", "YMGRB", "BNRMG", "RRBRR");

@@ -11,8 +11,9 @@ public abstract class AbstractDestroyEffect
     public abstract float Play(GameControllerScript gameController);
 
     /// <summary>
-    /// Queues the brick at the cell unless it is queued already; with hitEmptyCell a cell that holds no
-    /// brick takes the hit itself, and so does a live toffee tornado on it.
+    /// Queues and scores the brick at the cell unless it is queued already (a special, chocolate, coil
+    /// or diamond scores in its own effect); with hitEmptyCell a cell that holds no brick takes the
+    /// hit itself, and so does a live toffee tornado on it.
     /// </summary>
     public static void MarkCandyForDestroy(GameControllerScript gameController, PlaneScript initiator, GameControllerScript.VectorXY cell, bool hitEmptyCell)
     {
@@ -28,6 +29,10 @@ public abstract class AbstractDestroyEffect
         if (!brick.AddedToDestroyQueue)
         {
             gameController.addCandyToDestroyQueue(brick, initiator);
+            if (brick.AddedToDestroyQueue && brick.IsRegularOrBombOrJellyFishOrMysteryCandy() && brick.BrickSuperType != PlaneScript.BrickSuperTypeEnum.JellyFish)
+            {
+                ScoreManager.GetScoreManager().BonusOnDestroy(brick);
+            }
         }
     }
 

@@ -420,8 +420,7 @@ public class GameControllerScript : MonoBehaviour
             foreach (PlaneScript brick in match.bricks)
             {
                 brick.match = null;
-                ScoreManager.GetScoreManager().BonusOnDestroy(brick);
-                addCandyToDestroyQueue(brick, null);
+                AbstractDestroyEffect.MarkCandyForDestroy(this, null, new VectorXY(brick.positionY, brick.positionX), false);
             }
             if (special != PlaneScript.BrickSuperTypeEnum.Regular && keeper.AddedToDestroyQueue)
             {
