@@ -90,7 +90,7 @@ public class PlayTests
     [Fact]
     public void LongerAndCrossingLinesLeaveSpecialCandies()
     {
-        // Four in a row leave a striped candy on the swapped cell, five a MegaCandy, two crossing lines a packed one.
+        // Four in a row leave a striped candy on the swapped cell (kept from the swapped column-striped candy's effect), five a MegaCandy, two crossing lines a packed one.
         GameControllerScript controller = Start("moves 20\nscores 100000");
         Paint("BNYMG", "GRBNY", "YMGRB", "BNRMG", "RRBRY");
         GameControllerScript.GameBricks[1, 2].SilentDie();
@@ -98,9 +98,12 @@ public class PlayTests
         SwipeUntilResolved(1, 2, 0, 2);
         Assert.Equal(Super.Striped, GameControllerScript.GameBricks[0, 2].BrickSuperType);
         Assert.Equal(PlaneScript.BrickOrientationEnum.Horisontal, GameControllerScript.GameBricks[0, 2].BrickOrientation);
+        PlaneScript made = GameControllerScript.GameBricks[0, 2];
         Engine.Frame();
         // The line scores its three plain candies; the swapped column-striped one scores in its own effect, with its jelly and the four candies it destroys.
         Assert.Equal(3 * 20 + 120 + 1000 + 4 * 20, GameControllerScript.score);
+        Scene.RunUntilStill();
+        Assert.Same(made, GameControllerScript.GameBricks[0, 2]);
 
         Start("moves 20\nscores 100000");
         Paint("BNYMG", "GRBNY", "YMGRB", "BNRMG", "RRBRR");

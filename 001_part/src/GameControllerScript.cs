@@ -395,7 +395,8 @@ public class GameControllerScript : MonoBehaviour
 
     /// <summary>
     /// Queues every line of three or more of one colour. A line of four leaves a Striped candy, five a
-    /// MegaCandy and two crossing lines a Packed one, on the swapped candy when it is in the match.
+    /// MegaCandy and two crossing lines a Packed one, on the swapped candy when it is in the match; it
+    /// cannot be destroyed until lines are matched again on the settled board.
     /// </summary>
     private bool MatchLines(PlaneScript first, PlaneScript second)
     {
@@ -427,6 +428,7 @@ public class GameControllerScript : MonoBehaviour
                 PlaneScript.BrickTypeEnum type = special == PlaneScript.BrickSuperTypeEnum.MegaCandy ? PlaneScript.BrickTypeEnum.MegaCandyBrick : keeper.BrickType;
                 PlaneScript.BrickOrientationEnum orientation = match.horizontal ? PlaneScript.BrickOrientationEnum.Horisontal : PlaneScript.BrickOrientationEnum.Vertical;
                 GameBricks[keeper.positionY, keeper.positionX] = CreateGameBrick(keeper.positionY, keeper.positionX, 0, type, special, orientation, 1);
+                GameBricks[keeper.positionY, keeper.positionX].isAllowedForDestroy = false;
             }
         }
         return matches.Count > 0;
@@ -443,6 +445,8 @@ public class GameControllerScript : MonoBehaviour
             if (brick != null)
             {
                 brick.match = null;
+                // A special a line made is kept from the effects of that line's candies until now.
+                brick.isAllowedForDestroy = true;
             }
         }
         for (int y = 0; y < verticalSize; y++)
