@@ -557,7 +557,7 @@ public class GameControllerScript : MonoBehaviour
                     PlaneScript brick = ItemIsInMatrixAndNotNull(y + 1, x + side) ? GameBricks[y + 1, x + side] : null;
                     if (brick != null && brick.IsCandyAllowedToBeMoved() && gameField.IsBlockAllowedToMoveLikeThis(x, y, y))
                     {
-                        Vector3 corner = (GetBrickPosition(x + side, y + 1) + GetBrickPosition(x, y)) / 2;
+                        Vector3 corner = (GetBrickPosition(x + side, y + 1) + GetBrickPosition(x, y)) * 0.5f;
                         GameBricks[y + 1, x + side] = null;
                         PlaceBrick(brick, y, x);
                         brick.startMoving(brick.moveToX, brick.moveToY, corner.x, corner.y);
