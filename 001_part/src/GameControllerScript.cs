@@ -171,7 +171,7 @@ public class GameControllerScript : MonoBehaviour
                 {
                     Teleporters.Add(new VectorXY(y, x));
                 }
-                if (element.SpecialAbilities.Any(a => a.specialAbilityType == GameFieldElement.AbstractSpecialAbility.SpecialAbilityType.ChocolateSpawner))
+                if (element.HasAbility(GameFieldElement.AbstractSpecialAbility.SpecialAbilityType.ChocolateSpawner))
                 {
                     ChocolateSpawners.Add(new VectorXY(y, x));
                 }
@@ -420,7 +420,6 @@ public class GameControllerScript : MonoBehaviour
 
             foreach (PlaneScript brick in match.bricks)
             {
-                brick.match = null;
                 AbstractDestroyEffect.MarkCandyForDestroy(this, null, new VectorXY(brick.positionY, brick.positionX), false);
             }
             if (special != PlaneScript.BrickSuperTypeEnum.Regular && keeper.AddedToDestroyQueue)
@@ -591,7 +590,7 @@ public class GameControllerScript : MonoBehaviour
                 PlaneScript.BrickSuperTypeEnum superType = PlaneScript.BrickSuperTypeEnum.Regular;
                 if (gameField.IsCandyCannonAndReadyToProduceCandy(y, x, this))
                 {
-                    superType = gameField.GameFieldElements[y, x].SpecialAbilities.OfType<AbstractCandyCannon>().First(c => c.IsReadyToProduceCandy(this)).CandyToProduce(this);
+                    superType = gameField.GameFieldElements[y, x].SpecialAbilities.OfType<AbstractCandyCannon>().Select(c => c.CandyToProduce(this)).First(t => t != PlaneScript.BrickSuperTypeEnum.Regular);
                 }
                 PlaneScript.BrickTypeEnum type = RandomColour();
                 if (superType == PlaneScript.BrickSuperTypeEnum.Cherry)
@@ -696,6 +695,7 @@ public class GameControllerScript : MonoBehaviour
         brick.myGameController = this;
         brick.positionY = y;
         brick.positionX = x;
+        // Regular first: only a Regular brick takes its colour's sprite from BrickType.
         brick.BrickSuperType = PlaneScript.BrickSuperTypeEnum.Regular;
         brick.BrickType = type;
         brick.BrickSuperType = superType;
@@ -813,7 +813,7 @@ public class GameControllerScript : MonoBehaviour
     public bool CheckIfDiamondShouldBeAddedToDestroyQueue(PlaneScript brick)
     {
         return brick.BrickSuperType == PlaneScript.BrickSuperTypeEnum.Cherry && !brick.AddedToDestroyQueue
-            && gameField.GameFieldElements[brick.positionY, brick.positionX].SpecialAbilities.Any(a => a.specialAbilityType == GameFieldElement.AbstractSpecialAbility.SpecialAbilityType.DiamondTrap);
+            && gameField.GameFieldElements[brick.positionY, brick.positionX].HasAbility(GameFieldElement.AbstractSpecialAbility.SpecialAbilityType.DiamondTrap);
     }
 
     /// <summary>

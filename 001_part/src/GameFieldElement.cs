@@ -81,7 +81,7 @@ public class GameFieldElement
         return default(GameControllerScript.VectorXY);
     }
 
-    private bool HasAbility(AbstractSpecialAbility.SpecialAbilityType specialAbilityType)
+    public bool HasAbility(AbstractSpecialAbility.SpecialAbilityType specialAbilityType)
     {
         foreach (AbstractSpecialAbility specialAbility in SpecialAbilities)
         {
