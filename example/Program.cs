@@ -126,11 +126,12 @@ public static class Program
             return;
         }
         bool lives = type == PubnubWindowType.LivesRequestWindow;
+        string request = lives ? Constants.LIVES_REQUEST : Constants.UNBLOCK_REQUEST;
         foreach (Contact contact in MapScene.contactManager.GetCurrentSelectableContacts(type).Where(c => c.selected).ToList())
         {
-            PubnubAdapter.SendMessage(contact.ID, lives ? Constants.LIVES_REQUEST : Constants.UNBLOCK_REQUEST, lives ? 0 : Window.levelSet);
+            PubnubAdapter.SendMessage(contact.ID, request, lives ? 0 : Window.levelSet);
             MapScene.contactManager.AddOutboxMessage(contact.ID, lives ? Constants.OUTBOX_LIVES_REQUEST_KEY : Constants.OUTBOX_UNBLOCK_REQUEST_KEY);
-            Console.WriteLine((lives ? Constants.LIVES_REQUEST : Constants.UNBLOCK_REQUEST) + " sent to " + contact.Name);
+            Console.WriteLine(request + " sent to " + contact.Name);
         }
     }
 
