@@ -88,14 +88,7 @@ public static class Program
                 // The map scene unloads: its boxes are kept, as the game keeps them on pause and quit.
                 MapScene.contactManager.SaveOutboxMessagesToPlayerPrefs();
                 MapScene.contactManager.SaveInboxMessagesToPlayerPrefs();
-                try
-                {
-                    PlayLevel(pressed.levelNum);
-                }
-                catch (ArgumentException e)
-                {
-                    Console.WriteLine(e.Message);
-                }
+                PlayLevel(pressed.levelNum);
                 scroll = OpenMap(scroll.CurrentIndex);
             }
             else if (pressed != null)
@@ -115,12 +108,34 @@ public static class Program
     }
 
     /// <summary>
-    /// What the friends window's send button does for an open lives or key list: the request to each
-    /// selected friend, kept in the outbox.
+    /// What the friends window's send button does. For an open lives or key list: the request to each
+    /// selected friend, kept in the outbox. For the inbox: a life or a key for each selected request,
+    /// and each selected message taken out of the inbox.
     /// </summary>
-    private static void Send()
+    public static void Send()
     {
         PubnubWindowType type = MapScene.contactManager.currWindowType;
+        if (type == PubnubWindowType.InboxWindow)
+        {
+            foreach (SelectableButton row in MapScene.friendsList.GetContacts().Where(b => b.Selected).ToList())
+            {
+                Message message = row.associatedMessage;
+                if (message.message == Constants.LIVES_REQUEST || message.message == Constants.UNBLOCK_REQUEST)
+                {
+                    string answer = message.message == Constants.LIVES_REQUEST ? Constants.LIVES_ANSWER : Constants.UNBLOCK_ANSWER;
+                    PubnubAdapter.SendMessage(message.senderBBUuid, answer, answer == Constants.LIVES_ANSWER ? 0 : message.levelToUnlock);
+                    Console.WriteLine(answer + " sent to " + row.contact.Name);
+                }
+                else
+                {
+                    Console.WriteLine(message.message + " from " + row.contact.Name + " taken");
+                }
+                MapScene.contactManager.RemoveInboxMessage(message);
+            }
+            Window.backgroundWindow.UpdateEnvelopeButton();
+            MapScene.friendsList.UpdateContactList(PubnubWindowType.InboxWindow);
+            return;
+        }
         if (type != PubnubWindowType.LivesRequestWindow && type != PubnubWindowType.UnblockRequestWindow)
         {
             return;
@@ -204,7 +219,16 @@ public static class Program
     {
         Engine.Reset();
         UnityEngine.Random.InitState(level);
-        GameControllerScript controller = Scene.BuildGame(level);
+        GameControllerScript controller;
+        try
+        {
+            controller = Scene.BuildGame(level);
+        }
+        catch (ArgumentException e)
+        {
+            Console.WriteLine(e.Message);
+            return;
+        }
         Console.WriteLine("Level " + level + ": " + VictoryConditionManager.GetVictoryConditionsTooltip().Replace("\n", " "));
         Console.Write(Scene.Board(controller));
 

@@ -55,6 +55,26 @@ public class SocialTests
     }
 
     [Fact]
+    public void SendWithTheInboxOpenAnswersTheSelectedRequestAndTakesItOut()
+    {
+        SocialScene.Mail("answer-a", "answer-b", Constants.LIVES_REQUEST);
+        SocialScene b = SocialScene.Player("answer-b", SocialScene.Friend("Alice", "answer-a"));
+        Engine.Frames(2);
+        b.list.UpdateContactList(PubnubWindowType.InboxWindow);
+        MapScene.TapRow(0);
+
+        Program.Send();
+        Engine.Frames(60);
+
+        Assert.Empty(ContactManager.InboxMessages);
+        Assert.False(b.background.envelope.activeSelf);
+        SocialScene.Player("answer-a", SocialScene.Friend("Bob", "answer-b"));
+        Engine.Frames(2);
+        Message answer = Assert.Single(ContactManager.InboxMessages);
+        Assert.Equal(new[] { "answer-b", Constants.LIVES_ANSWER }, new[] { answer.senderBBUuid, answer.message });
+    }
+
+    [Fact]
     public void InboxAndOutboxOutliveAQuit()
     {
         SocialScene.Mail("keep-b", "keep-a", Constants.LIVES_ANSWER);
