@@ -90,6 +90,32 @@ public class BoardTests
     }
 
     [Fact]
+    public void JellyfishHitAndLayerRemovalReachTheLayerUnderTheTop()
+    {
+        GameControllerScript controller = TestSetup.StartLevel(
+            "moves 10\nscores 100\ncolours 6\nboard\n" +
+            "act|spp  act|spp  act|spp\n" +
+            "jel|zef  jel|cul  prs|jel\n" +
+            "act      act      act\n");
+        GameField field = controller.gameField;
+        GameFieldElement[,] cells = field.GameFieldElements;
+
+        // The jelly is cleared and the zefir under it goes, not the outer layer.
+        field.JellyFishHit(1, 0, controller);
+        Assert.Equal(Layer.Active, cells[1, 0].Layer.ElementType);
+        Assert.Equal(Layer.Active, cells[1, 0].Layer.Child.ElementType);
+
+        // The cake quarter under the jelly takes the hit.
+        field.JellyFishHit(1, 1, controller);
+        Assert.Equal(Layer.Active, cells[1, 1].Layer.ElementType);
+        Assert.Equal(Layer.CakeBombUpperLeftAfterHitX, cells[1, 1].Layer.Child.ElementType);
+
+        field.RemoveLayer(1, 2, Layer.Jelly);
+        Assert.Equal(Layer.Prison, cells[1, 2].Layer.ElementType);
+        Assert.Null(cells[1, 2].Layer.Child);
+    }
+
+    [Fact]
     public void CandyOnATeleportMovesToItsDestination()
     {
         GameControllerScript controller = TestSetup.StartLevel(

@@ -139,7 +139,8 @@ public class GameField : MonoBehaviour {
 
     /// <summary>
     /// Stops after the first layer that changes. Zefir counts step down by one (for example
-    /// SixLayer -&gt; FiveLayer). Single-hit blockers are removed through SwitchLastLayer.
+    /// SixLayer -&gt; FiveLayer). Single-hit blockers are removed through SwitchLastLayer2, wherever
+    /// they lie in the chain.
     /// </summary>
     private bool NonJellyHit(int y, int x, bool toffeeAffected, GameControllerScript gameController)
     {
@@ -174,7 +175,7 @@ public class GameField : MonoBehaviour {
                 case GameFieldElement.AbstractLayer.LayerType.Zefir:
                 case GameFieldElement.AbstractLayer.LayerType.Marmalade:
                 case GameFieldElement.AbstractLayer.LayerType.OneLayerZefir:
-                    SwitchLastLayer(y, x);
+                    SwitchLastLayer2(y, x, currentLayer, ParentLayer);
                     hasNonJelly = true;
                     break;
                 // When toffeeAffected is false, a toffee layer is passed over and the search
@@ -183,51 +184,51 @@ public class GameField : MonoBehaviour {
                 case GameFieldElement.AbstractLayer.LayerType.ToffeeTornado:
                     if (toffeeAffected)
                     {
-                        SwitchLastLayer(y, x);
+                        SwitchLastLayer2(y, x, currentLayer, ParentLayer);
                         hasNonJelly = true;
                     }
                     break;
                 case GameFieldElement.AbstractLayer.LayerType.CakeBombUpperLeft:
-                    GameFieldElements[y, x].Layer.ElementType = GameFieldElement.AbstractLayer.LayerType.CakeBombUpperLeftAfterHitX;
+                    currentLayer.ElementType = GameFieldElement.AbstractLayer.LayerType.CakeBombUpperLeftAfterHitX;
                     gameController.HitCandyBomb(y, x);
                     hasNonJelly = true;
                     break;
                 case GameFieldElement.AbstractLayer.LayerType.CakeBombUpperRight:
-                    GameFieldElements[y, x].Layer.ElementType = GameFieldElement.AbstractLayer.LayerType.CakeBombUpperRightAfterHitY;
+                    currentLayer.ElementType = GameFieldElement.AbstractLayer.LayerType.CakeBombUpperRightAfterHitX;
                     gameController.HitCandyBomb(y, x);
                     hasNonJelly = true;
                     break;
                 case GameFieldElement.AbstractLayer.LayerType.CakeBombDownLeft:
-                    GameFieldElements[y, x].Layer.ElementType = GameFieldElement.AbstractLayer.LayerType.CakeBombDownLeftAfterHitX;
+                    currentLayer.ElementType = GameFieldElement.AbstractLayer.LayerType.CakeBombDownLeftAfterHitX;
                     gameController.HitCandyBomb(y, x);
                     hasNonJelly = true;
                     break;
                 case GameFieldElement.AbstractLayer.LayerType.CakeBombDownRight:
-                    GameFieldElements[y, x].Layer.ElementType = GameFieldElement.AbstractLayer.LayerType.CakeBombDownRightAfterHitX;
+                    currentLayer.ElementType = GameFieldElement.AbstractLayer.LayerType.CakeBombDownRightAfterHitX;
                     gameController.HitCandyBomb(y, x);
                     hasNonJelly = true;
                     break;
                 case GameFieldElement.AbstractLayer.LayerType.CakeBombUpperLeftAfterHitX:
                 case GameFieldElement.AbstractLayer.LayerType.CakeBombUpperLeftAfterHitY:
-                    GameFieldElements[y, x].Layer.ElementType = GameFieldElement.AbstractLayer.LayerType.CakeBombUpperLeftAfterTwoHits;
+                    currentLayer.ElementType = GameFieldElement.AbstractLayer.LayerType.CakeBombUpperLeftAfterTwoHits;
                     gameController.HitCandyBomb(y, x);
                     hasNonJelly = true;
                     break;
                 case GameFieldElement.AbstractLayer.LayerType.CakeBombUpperRightAfterHitX:
                 case GameFieldElement.AbstractLayer.LayerType.CakeBombUpperRightAfterHitY:
-                    GameFieldElements[y, x].Layer.ElementType = GameFieldElement.AbstractLayer.LayerType.CakeBombUpperRightAfterTwoHits;
+                    currentLayer.ElementType = GameFieldElement.AbstractLayer.LayerType.CakeBombUpperRightAfterTwoHits;
                     gameController.HitCandyBomb(y, x);
                     hasNonJelly = true;
                     break;
                 case GameFieldElement.AbstractLayer.LayerType.CakeBombDownLeftAfterHitX:
                 case GameFieldElement.AbstractLayer.LayerType.CakeBombDownLeftAfterHitY:
-                    GameFieldElements[y, x].Layer.ElementType = GameFieldElement.AbstractLayer.LayerType.CakeBombDownLeftAfterTwoHits;
+                    currentLayer.ElementType = GameFieldElement.AbstractLayer.LayerType.CakeBombDownLeftAfterTwoHits;
                     gameController.HitCandyBomb(y, x);
                     hasNonJelly = true;
                     break;
                 case GameFieldElement.AbstractLayer.LayerType.CakeBombDownRightAfterHitX:
                 case GameFieldElement.AbstractLayer.LayerType.CakeBombDownRightAfterHitY:
-                    GameFieldElements[y, x].Layer.ElementType = GameFieldElement.AbstractLayer.LayerType.CakeBombDownRightAfterTwoHits;
+                    currentLayer.ElementType = GameFieldElement.AbstractLayer.LayerType.CakeBombDownRightAfterTwoHits;
                     gameController.HitCandyBomb(y, x);
                     hasNonJelly = true;
                     break;
@@ -249,7 +250,7 @@ public class GameField : MonoBehaviour {
             }
             else
             {
-                layer.ElementType = GameFieldElement.AbstractLayer.LayerType.Active;
+                GameFieldElements[y, x].Layer = layer.Child;
             }
         }
         else
@@ -629,6 +630,7 @@ public class GameField : MonoBehaviour {
             {
                 if (currentLayer.ElementType == layerType)
                 {
+                    parentLayer.Child = currentLayer.Child;
                     currentLayer = currentLayer.Child;
                 }
                 else
@@ -672,8 +674,10 @@ public class GameField : MonoBehaviour {
                 {
                     currentLayer.Child = parentLayer.Child;
                 }
- 
-                currentLayer = parentLayer;
+                else
+                {
+                    currentLayer = parentLayer;
+                }
                 parentLayer = currentLayer.Child;
             }
             if (GameFieldElements[y, x].Layer != null)
@@ -716,8 +720,10 @@ public class GameField : MonoBehaviour {
                 {
                     currentLayer.Child = parentLayer.Child;
                 }
-
-                currentLayer = parentLayer;
+                else
+                {
+                    currentLayer = parentLayer;
+                }
                 parentLayer = currentLayer.Child;
             }
             if (GameFieldElements[y, x].Layer != null)
