@@ -77,6 +77,9 @@ public class MapTests : IDisposable
         Assert.True(MapScene.Shown(MapScene.Piece(scroll, 0), "Pictures/Picture0"));
         Assert.False(MapScene.Shown(second, "Pictures/Picture0"));
         Assert.False(MapScene.Shown(MapScene.Piece(scroll, 0), "MapTransitionButton/Arrow"));
+        // The top piece keeps its map's first sprite; only renderer 1 takes the top border.
+        Assert.Equal(-45f, second.Find("Sprites/Sprite0").localPosition.y);
+        Assert.Equal(78.5f, second.Find("Sprites/Sprite1").localPosition.y);
     }
 
     [Fact]

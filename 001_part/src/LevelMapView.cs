@@ -303,13 +303,13 @@ public class LevelMapView : MonoBehaviour, IViewUpdate
             sprites[i].gameObject.SetActive(false);
 
             // On slot 0, renderer 1 becomes the bottom border; this takes precedence over the top
-            // border.
+            // border, which renderer 1 shows on the last slot and on the last map.
             if (positionInPack == 0 && i == 1)
             {
                 SetSprite(sprites[i], "BottomBorder", new Vector3(0, -78.82462f, -4));
                 sprites[i].gameObject.SetActive(true);
             }
-            else if (positionInPack == myMainScrollController.maxElementOnScreen - 1 || index == myMainScrollController.ElementCount - 1)
+            else if (i == 1 && (positionInPack == myMainScrollController.maxElementOnScreen - 1 || index == myMainScrollController.ElementCount - 1))
             {
                 SetSprite(sprites[i], "TopBorder", new Vector3(0, 78.5f, -4));
                 sprites[i].gameObject.SetActive(true);
