@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using BlackBerryTools;
 using UnityEngine;
 using Xunit;
@@ -111,5 +112,14 @@ public class SmallPiecesTests
             "AdMob:Loaded",
             "AdMob:FailedToLoad:No fill"
         }, GA.API.Design.Events);
+    }
+
+    [Fact]
+    public async Task SpliceGivesAWordTooLongForTheLineALineOfItsOwn()
+    {
+        Task<string> splice = Task.Run(() => TextSplicer.Splice("a wonderful day", 6));
+
+        Assert.Same(splice, await Task.WhenAny(splice, Task.Delay(2000)));
+        Assert.Equal(" a\n wonderful\n day", await splice);
     }
 }

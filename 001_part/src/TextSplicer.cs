@@ -8,8 +8,8 @@ public class TextSplicer
     }
 
     /// <summary>
-    /// Only works with long text(consisted of long words) and results in long empty lines.
-    /// Use for SMALL text and NO lines<=0
+    /// A word too long for a line gets a line of its own.
+    /// Use for SMALL text and NO lines<0
     /// </summary>
     /// <param name="text">Text.</param>
     /// <param name="lines">Lines.</param>
@@ -27,7 +27,7 @@ public class TextSplicer
         {
             // The comparison is strict and every word gets a leading space, so lines start with a
             // space. Example: "ab cd" with lineLength 4 gives " ab\n cd".
-            if ((tmp + " " + words[wordCount]).Length < lineLength)
+            if (tmp == String.Empty || (tmp + " " + words[wordCount]).Length < lineLength)
             {
                 tmp = tmp + " " + words[wordCount];
                 wordCount += 1;
