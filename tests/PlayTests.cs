@@ -272,6 +272,22 @@ public class PlayTests
     }
 
     [Fact]
+    public void ATornadoClearedOnItsWayDoesNotLand()
+    {
+        GameControllerScript controller = TestSetup.StartLevel("moves 20\nscores 100000\ncolours 6\nboard\n" +
+            "act|spp act|spp act|spp\nact act act\nact tft act\n");
+        ToffeeTornado tornado = Assert.Single(GameControllerScript.ToffeeTornados);
+        tornado.MoveEnd(controller);
+        PlaneScript candy = GameControllerScript.GameBricks[tornado.positionY, tornado.positionX];
+        Engine.Frame();
+
+        tornado.Clear();
+        Engine.Frames(50);
+
+        Assert.Same(candy, GameControllerScript.GameBricks[tornado.positionY, tornado.positionX]);
+    }
+
+    [Fact]
     public void AStripedRayThroughTheTornadoRemovesIt()
     {
         GameControllerScript controller = TestSetup.StartLevel("moves 20\nscores 100000\ncolours 6\nboard\n" +

@@ -58,7 +58,7 @@ public class ToffeeTornado {
 
     private static bool ToffeeTornadoIsAllowedToMoveHere(GameControllerScript script, int randomY, int randomX)
     {
-        return script.gameField.GameFieldElements[randomY, randomX].Layer.IsToffeTornadoAllowedToMoveHere();
+        return script.gameField.GameFieldElements[randomY, randomX] != null && script.gameField.GameFieldElements[randomY, randomX].Layer.IsToffeTornadoAllowedToMoveHere();
     }
 
     public void MoveFinish() {

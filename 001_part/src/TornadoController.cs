@@ -31,7 +31,6 @@ public class TornadoController : MonoBehaviour {
 	}
 
 	public void Clear() {
-		_isMoving = false;
 		_myAnimator.enabled = false;
 		if (_myEffect.isPlaying) {
 			_myEffect.Stop();
@@ -41,6 +40,7 @@ public class TornadoController : MonoBehaviour {
         {
             StopAllCoroutines();
         }
+		_isMoving = false;
         Destroy(gameObject);
 	}
 
