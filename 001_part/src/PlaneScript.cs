@@ -1152,7 +1152,7 @@ public class PlaneScript : MonoBehaviour
                                 {
                                     if (GameControllerScript.GameBricks[jellyFishTargets[i].Y, jellyFishTargets[i].X].IsCandy())
                                     {
-                                        GameControllerScript.GameBricks[jellyFishTargets[i].Y, jellyFishTargets[i].X].brickSuperType = BrickSuperTypeEnum.JellyFish;
+                                        GameControllerScript.GameBricks[jellyFishTargets[i].Y, jellyFishTargets[i].X].BrickSuperType = BrickSuperTypeEnum.JellyFish;
                                         GameControllerScript.GameBricks[jellyFishTargets[i].Y, jellyFishTargets[i].X].JellyFishEffectType = JFEffectTypeEnum.Regular;
                                     }
                                 }

@@ -159,8 +159,8 @@ public class ScrollControllerModificated : MonoBehaviour {
 
     /// <summary>
     /// A move whose result would not lie strictly between topLimit and bottomlimit is dropped whole
-    /// rather than clamped. The visible window is then recomputed from the offset, for example 40
-    /// units at a width of 17 gives floor(2.35) = 2.
+    /// rather than clamped, and reported as false. The visible window is then recomputed from the
+    /// offset, for example 40 units at a width of 17 gives floor(2.35) = 2.
     /// </summary>
     private bool MoveTo(Vector3 deltaMove)
     {
@@ -168,7 +168,11 @@ public class ScrollControllerModificated : MonoBehaviour {
         {
             if (transform.localPosition.y + deltaMove.y > topLimit)
                 transform.localPosition += deltaMove;
+            else
+                return false;
         }
+        else
+            return false;
         int t = Mathf.FloorToInt((transform.localPosition.y - initialPosition.y) / deltawidth);
         if (t != index)
             Switch(t);
