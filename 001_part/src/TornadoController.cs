@@ -40,7 +40,7 @@ public class TornadoController : MonoBehaviour {
         {
             StopAllCoroutines();
         }
-		_isMoving = false;
+        _isMoving = false;
         Destroy(gameObject);
 	}
 
