@@ -662,23 +662,23 @@ public class GameField : MonoBehaviour {
             }
 
             GameFieldElement.AbstractLayer currentLayer = GameFieldElements[y, x].Layer;
-            GameFieldElement.AbstractLayer parentLayer = null;
+            GameFieldElement.AbstractLayer childLayer = null;
             if (currentLayer != null)
             {
-                parentLayer = currentLayer.Child;
+                childLayer = currentLayer.Child;
             }
             
-            while (parentLayer != null)
+            while (childLayer != null)
             {
-                if (parentLayer.ElementType == layerType)
+                if (childLayer.ElementType == layerType)
                 {
-                    currentLayer.Child = parentLayer.Child;
+                    currentLayer.Child = childLayer.Child;
                 }
                 else
                 {
-                    currentLayer = parentLayer;
+                    currentLayer = childLayer;
                 }
-                parentLayer = currentLayer.Child;
+                childLayer = currentLayer.Child;
             }
             if (GameFieldElements[y, x].Layer != null)
             {
@@ -708,23 +708,23 @@ public class GameField : MonoBehaviour {
             }
 
             GameFieldElement.AbstractLayer currentLayer = GameFieldElements[y, x].Layer;
-            GameFieldElement.AbstractLayer parentLayer = null;
+            GameFieldElement.AbstractLayer childLayer = null;
             if (currentLayer != null)
             {
-                parentLayer = currentLayer.Child;
+                childLayer = currentLayer.Child;
             }
 
-            while (parentLayer != null)
+            while (childLayer != null)
             {
-                if (parentLayer.ElementType == layerType)
+                if (childLayer.ElementType == layerType)
                 {
-                    currentLayer.Child = parentLayer.Child;
+                    currentLayer.Child = childLayer.Child;
                 }
                 else
                 {
-                    currentLayer = parentLayer;
+                    currentLayer = childLayer;
                 }
-                parentLayer = currentLayer.Child;
+                childLayer = currentLayer.Child;
             }
             if (GameFieldElements[y, x].Layer != null)
             {

@@ -490,10 +490,10 @@ public class PlaneScript : MonoBehaviour
     /// <returns></returns>
     public bool PathIsClear(int x, int y)
     {
-        var fuck = myGameController.GetBrickPosition(x, y);
+        var cellPosition = myGameController.GetBrickPosition(x, y);
         // A larger y means the brick is still above that cell's position, so the path is reported
         // as not clear.
-        if (transform.position.y > fuck.y)
+        if (transform.position.y > cellPosition.y)
             return false;
         return true;
     }
@@ -631,13 +631,13 @@ public class PlaneScript : MonoBehaviour
                                     trail4Renderer.transform.localPosition = new Vector3(0, -3, 0);
                                     if(myDirection == Direction.Right)
                                     {
-                                        newPos = (Vector2)myGameController.GetBrickPosition(0, positionY);
+                                        newPos = myGameController.GetBrickPosition(0, positionY);
                                         flightDist = Mathf.Abs(newPos.x - myGameController.GetBrickPosition(GameControllerScript.horisontalSize - 1, positionY).x);
                                     }
                                     else
                                     {
 
-                                        newPos = (Vector2)myGameController.GetBrickPosition(GameControllerScript.horisontalSize - 1, positionY);
+                                        newPos = myGameController.GetBrickPosition(GameControllerScript.horisontalSize - 1, positionY);
                                         flightDist = Mathf.Abs(myGameController.GetBrickPosition(0, positionY).x - newPos.x);
                                     }
                                 }
@@ -649,13 +649,13 @@ public class PlaneScript : MonoBehaviour
                                     trail4Renderer.transform.localPosition = new Vector3(-3, 0, 0);
                                     if(myDirection == Direction.Up)
                                     {
-                                        newPos = (Vector2)myGameController.GetBrickPosition(positionX, 0);
+                                        newPos = myGameController.GetBrickPosition(positionX, 0);
                                         flightDist = Mathf.Abs(newPos.y - myGameController.GetBrickPosition(positionX, GameControllerScript.verticalSize - 1).y);
 
                                     }
                                     else
                                     {
-                                        newPos = (Vector2)myGameController.GetBrickPosition(positionX, GameControllerScript.verticalSize - 1);
+                                        newPos = myGameController.GetBrickPosition(positionX, GameControllerScript.verticalSize - 1);
                                         flightDist = Mathf.Abs( myGameController.GetBrickPosition(positionX, 0).y - newPos.y);
                                     }
                                 }
@@ -1131,14 +1131,12 @@ public class PlaneScript : MonoBehaviour
                         // The fish heads along its local right. The angle gives how far to turn,
                         // and the dot product with local up gives the side.
                         float angle = Vector3.Angle(target - jFKids[i].transform.position, jFKids[i].transform.right);
-                        float angle2 = Vector3.Dot(target - jFKids[i].transform.position, jFKids[i].transform.up);
+                        float side = Vector3.Dot(target - jFKids[i].transform.position, jFKids[i].transform.up);
                         // Turns by deltaTime × 5 of the remaining angle each frame. A 90° error at
                         // deltaTime 0.02 turns 9° that frame, before moving forward at 25 units
                         // per second.
-                        float angl = Mathf.Lerp(0f, angle * Mathf.Sign(angle2), Time.deltaTime * 5);
-                        Quaternion qa = Quaternion.Euler(0f, 0f, angl);
-                        Quaternion qb = jFKids[i].transform.rotation * qa;
-                        jFKids[i].transform.rotation = qb;
+                        float turnAngle = Mathf.Lerp(0f, angle * Mathf.Sign(side), Time.deltaTime * 5);
+                        jFKids[i].transform.rotation = jFKids[i].transform.rotation * Quaternion.Euler(0f, 0f, turnAngle);
                         jFKids[i].transform.Translate(Vector3.right * Time.deltaTime * 25, Space.Self);
                     }
                     else //иначе
