@@ -15,19 +15,18 @@ public class BbmspHelper : MonoBehaviour
 	public struct sContacts
 	{
 		/// <summary>
-		/// Each SizeConst matches the *_MAX constant of the same field below. The layout is
-		/// sequential with fixed-size ANSI buffers, so changing one size moves the offset of every
-		/// later field.
+		/// The layout is sequential with fixed-size ANSI buffers, so changing one size moves the
+		/// offset of every later field.
 		/// </summary>
-		[MarshalAs (UnmanagedType.ByValTStr, SizeConst = 257)]
+		[MarshalAs (UnmanagedType.ByValTStr, SizeConst = BBMSP_CONTACT_DISPLAY_NAME_MAX)]
 		public string display_name;
-		[MarshalAs (UnmanagedType.ByValTStr, SizeConst = 161)]
+		[MarshalAs (UnmanagedType.ByValTStr, SizeConst = BBMSP_CONTACT_PERSONAL_MSG_MAX)]
 		public string personal_message;
-		[MarshalAs (UnmanagedType.ByValTStr, SizeConst = 257)]
+		[MarshalAs (UnmanagedType.ByValTStr, SizeConst = BBMSP_CONTACT_STATUS_MSG_MAX)]
 		public string status_message;
-		[MarshalAs (UnmanagedType.ByValTStr, SizeConst = 257)]
+		[MarshalAs (UnmanagedType.ByValTStr, SizeConst = BBMSP_CONTACT_PPID_MAX)]
 		public string ppid;
-		[MarshalAs (UnmanagedType.ByValTStr, SizeConst = 257)]
+		[MarshalAs (UnmanagedType.ByValTStr, SizeConst = BBMSP_CONTACT_HANDLE_MAX)]
 		public string handle;
 
 		/// <summary>
@@ -97,10 +96,10 @@ public class BbmspHelper : MonoBehaviour
 	void OnApplicationPause(bool pause)
 	{
 		if (!pause)
-			StartCoroutine(InitialiseBMAfBterPause());
+			StartCoroutine(InitialiseBBMAfterPause());
 	}
 
-	IEnumerator InitialiseBMAfBterPause()
+	IEnumerator InitialiseBBMAfterPause()
 	{
 		// Waits half a second after resume before checking the connection.
 		yield return new WaitForSeconds(0.5f);
@@ -170,8 +169,6 @@ public class BbmspHelper : MonoBehaviour
 		if (contactsInitialised)
 			return contacts;
 
-		sContacts[] contactsFromBBM = null;
-
 
 		if (contacts != null)
 			DebugConsole.Log("contacts count from BBM: " + contacts.Length);
@@ -196,8 +193,7 @@ public class BbmspHelper : MonoBehaviour
 
 	public static string GetSelfID()
 	{
-		string id = string.Empty;
-		return id;
+		return string.Empty;
 	}
 
 	/// <summary>

@@ -162,22 +162,21 @@ public class FieldBlockScript : MonoBehaviour
     /// </summary>
     public void setFirstLayer(int i)
     {
-        this.firstLayer.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, (float)this.myGameField.rotations[i]));
+        this.firstLayer.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, this.myGameField.rotations[i]));
         this.firstLayer.sprite = this.myGameField.firstLayerSprites[i];
     }
 
     private void SetLayer(int layer, Sprite sprite)
     {
-        int num = layer;
-        if (num == 2)
+        if (layer == 2)
         {
             return;
         }
-        if (num == 3)
+        if (layer == 3)
         {
             return;
         }
-        if (num != 4)
+        if (layer != 4)
         {
             return;
         }

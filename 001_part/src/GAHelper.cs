@@ -39,13 +39,12 @@ public class GAHelper
 		// The generic invite event is always sent. A funnel event follows only for the lives and
 		// unlock request windows.
 		GA.API.Design.NewEvent("BBM:InviteFriends");
-		PubnubWindowType pubnubWindowType = type;
-		if (pubnubWindowType == PubnubWindowType.LivesRequestWindow)
+		if (type == PubnubWindowType.LivesRequestWindow)
 		{
 			GA.API.Design.NewEvent("Funnel:BuyLives:PubNubLivesRequest:InviteFriends");
 			return;
 		}
-		if (pubnubWindowType != PubnubWindowType.UnblockRequestWindow)
+		if (type != PubnubWindowType.UnblockRequestWindow)
 		{
 			return;
 		}

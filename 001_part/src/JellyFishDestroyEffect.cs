@@ -2,11 +2,11 @@ using UnityEngine;
 
 public class JellyFishDestroyEffect : AbstractDestroyEffect
 {
-    private PlaneScript regularCandy;
+    private PlaneScript jellyFish;
 
     public JellyFishDestroyEffect(PlaneScript candy)
     {
-        regularCandy = candy;
+        jellyFish = candy;
     }
 
     /// <summary>
@@ -15,11 +15,11 @@ public class JellyFishDestroyEffect : AbstractDestroyEffect
     /// </summary>
     public override float Play(GameControllerScript gameController)
     {
-        regularCandy.myEffect = PlaneScript.EffectTypeEnum.JellyFish;
-        regularCandy.JellyFishEffectType = PlaneScript.JFEffectTypeEnum.Regular;
-        ScoreManager.GetScoreManager().BonusOnDestroy(regularCandy);
-        gameController.gameField.Hit(regularCandy.positionY, regularCandy.positionX, gameController, true, true, false);
-        DestroyCandy(regularCandy, gameController, 0.3f);
+        jellyFish.myEffect = PlaneScript.EffectTypeEnum.JellyFish;
+        jellyFish.JellyFishEffectType = PlaneScript.JFEffectTypeEnum.Regular;
+        ScoreManager.GetScoreManager().BonusOnDestroy(jellyFish);
+        gameController.gameField.Hit(jellyFish.positionY, jellyFish.positionX, gameController, true, true, false);
+        DestroyCandy(jellyFish, gameController, 0.3f);
         return 0.2f;
     }
 }
