@@ -35,7 +35,7 @@ public static class MapScene
         scroll.distance = 157f;
         scroll.maxElementOnScreen = 2;
         GameObject piecePrefab = PiecePrefab();
-        for (int slot = 0; slot < 2; slot++)
+        for (int slot = 0; slot < scroll.maxElementOnScreen; slot++)
         {
             LevelMapView piece = ((GameObject)UnityEngine.Object.Instantiate(piecePrefab)).GetComponent<LevelMapView>();
             piece.name = "Piece" + slot;

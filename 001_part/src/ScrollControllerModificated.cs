@@ -173,9 +173,9 @@ public class ScrollControllerModificated : MonoBehaviour {
         }
         else
             return false;
-        int t = Mathf.FloorToInt((transform.localPosition.y - initialPosition.y) / deltawidth);
-        if (t != index)
-            Switch(t);
+        int newIndex = Mathf.FloorToInt((transform.localPosition.y - initialPosition.y) / deltawidth);
+        if (newIndex != index)
+            Switch(newIndex);
         return true;
     }
 
@@ -243,16 +243,16 @@ public class ScrollControllerModificated : MonoBehaviour {
         }
 
         bottomlimit = topLimit + (elementCount + 1) * deltawidth;
-        int temp = maxElementOnScreen;
-        if (temp > elementCount)
+        int visibleCount = maxElementOnScreen;
+        if (visibleCount > elementCount)
         {
-            temp = elementCount;
+            visibleCount = elementCount;
         }
 
         // The scroll range covers only the rows that do not fit on screen. For example, 20
         // contacts with 8 on screen give 12 * 17 = 204 units above topLimit. A list that fits
         // gives bottomlimit == topLimit, so it cannot move.
-        bottomlimit = topLimit + ((elementCount - temp)) * deltawidth;
+        bottomlimit = topLimit + ((elementCount - visibleCount)) * deltawidth;
 
         items = new ScrollItemModificated[elementCount];
         for (int i = 0; i < elementCount; i++)
@@ -277,9 +277,9 @@ public class ScrollControllerModificated : MonoBehaviour {
             // transform.
             items[i].SetLocalPosition(new Vector3(0, -deltawidth * i, 5));
 
-            // Keeps items 0 to temp active, which matches the inclusive window Switch uses at
-            // index 0.
-            if (i > temp)
+            // Keeps items 0 to visibleCount active, which matches the inclusive window Switch uses
+            // at index 0.
+            if (i > visibleCount)
             {
                 items[i].ItemTransform.gameObject.SetActive(false);
             }

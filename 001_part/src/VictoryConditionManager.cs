@@ -33,8 +33,8 @@ public class VictoryConditionManager
     {
 
         // Set when a restriction such as moves, time or a bomb has reported Loose.
-        bool hasRestrictions = false;
-        bool hasOtherConditions = false;
+        bool restrictionLost = false;
+        bool goalUnmet = false;
 
         // check restrictions loose
         foreach (AbstractVictoryCondition condition in VictoryConditionManager.victoryConditions)
@@ -46,12 +46,12 @@ public class VictoryConditionManager
                 if (condition.CheckVictoryCondition(gameController) == VictoryState.Loose)
                 {
                     VictoryConditionManager.lastLoose = condition;
-                    hasRestrictions = true;
+                    restrictionLost = true;
                     break;
                 }
             }
         }
-        if (!hasRestrictions)
+        if (!restrictionLost)
         {
             // In Disabled mode nothing is decided until a restriction runs out, so goals are not
             // evaluated on this call.
@@ -70,24 +70,24 @@ public class VictoryConditionManager
 
                 if(condition.CheckVictoryCondition(gameController) != VictoryState.Win)
                 {
-                    hasOtherConditions = true;
+                    goalUnmet = true;
                 }
             }
         }
 
         // A restriction ran out while a goal was still unmet.
-        if (hasOtherConditions && hasRestrictions)
+        if (goalUnmet && restrictionLost)
             return VictoryState.Loose;
 
         // All goals are met. With no goals at all this also holds, so an empty list wins at once
         // unless the mode is Disabled.
-        if(!hasOtherConditions && (hasRestrictions || earlyVictoryMode != EarlyVictoryMode.Disabled))
+        if(!goalUnmet && (restrictionLost || earlyVictoryMode != EarlyVictoryMode.Disabled))
             return VictoryState.Win;
 
         // Reached only when no restriction was lost. Example: with jelly and score goals, jellies
         // cleared and score short, Enabled mode gives EndWithBonuses.
         if(earlyVictoryMode == EarlyVictoryMode.Enabled)
-            if (hasOtherConditions && isBonusesEndReached(gameController))
+            if (goalUnmet && isBonusesEndReached(gameController))
                 return VictoryState.EndWithBonuses;
 
         return VictoryState.NotReached;
@@ -99,22 +99,22 @@ public class VictoryConditionManager
     /// </summary>
     public static bool isBonusesEndReached(GameControllerScript gameController)
     {
-        bool isRestrictionFound = false;
+        bool isGoalReached = false;
         foreach (AbstractVictoryCondition condition in VictoryConditionManager.victoryConditions)
         {
             if (condition is CherryVictoryCondition && condition.CheckVictoryCondition(gameController) == VictoryState.Win)
             {
-                isRestrictionFound = true;
+                isGoalReached = true;
                 break;
             }
             if (condition is JellyVictoryCondition && condition.CheckVictoryCondition(gameController) == VictoryState.Win)
             {
-                isRestrictionFound = true;
+                isGoalReached = true;
                 break;
             }
         }
 
-        return isRestrictionFound;
+        return isGoalReached;
     }
 
     /// <summary>
@@ -252,8 +252,8 @@ public class VictoryConditionManager
         // Goals are joined by new lines and restrictions by " and ", with the restrictions placed
         // after "\n in ". Example: "Reach 1000 points\n in 20 moves and 60 seconds". Conditions
         // with an empty tooltip, such as bombs, are left out.
+        string goals = string.Empty;
         string restrictions = string.Empty;
-        string winConditions = string.Empty;
         string temp = string.Empty;
         foreach (AbstractVictoryCondition condition in victoryConditions)
         {
@@ -262,25 +262,25 @@ public class VictoryConditionManager
             {
                 if (!condition.isRestriction)
                 {
-                    if (restrictions == string.Empty)
-                        restrictions = temp;
+                    if (goals == string.Empty)
+                        goals = temp;
                     else
-                        restrictions = restrictions + "\n" + temp;
+                        goals = goals + "\n" + temp;
                 }
                 else
                 {
-                    if (winConditions == string.Empty)
-                        winConditions = temp;
+                    if (restrictions == string.Empty)
+                        restrictions = temp;
                     else
-                        winConditions = winConditions + " and " + temp;
+                        restrictions = restrictions + " and " + temp;
                 }
             }
         }
 
         // With no restriction texts, the result still ends with "\n in ".
-        restrictions = restrictions + "\n in " + winConditions;
+        goals = goals + "\n in " + restrictions;
 
-        return restrictions;
+        return goals;
     }
 
     /// <summary>
@@ -290,7 +290,7 @@ public class VictoryConditionManager
     public static string GetLooseConditionsTooltip()
     {
         // Lists only goals, one per line. Restriction loss texts are skipped.
-        string restrictions = string.Empty;
+        string goals = string.Empty;
         string tmp = string.Empty;
         foreach (AbstractVictoryCondition condition in victoryConditions)
         {
@@ -299,15 +299,15 @@ public class VictoryConditionManager
             {
                 if (!condition.isRestriction)
                 {
-                    if (restrictions == string.Empty)
-                        restrictions = tmp;
+                    if (goals == string.Empty)
+                        goals = tmp;
                     else
-                        restrictions = restrictions + "\n" + tmp;
+                        goals = goals + "\n" + tmp;
                 }
             }
         }
 
-        return restrictions;
+        return goals;
     }
 
     /// <summary>
